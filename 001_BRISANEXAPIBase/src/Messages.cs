@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace BRISANEX.API.Base
+{
+    public class Messages
+    {
+        public List<Message> messages{get;set;}
+    }
+}

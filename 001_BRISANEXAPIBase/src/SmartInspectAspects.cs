@@ -1,0 +1,12 @@
+using PostSharp.Aspects;
+using PostSharp.Extensibility;
+using Gurock.SmartInspect.PostSharp;
+
+namespace BRISANEX.API.Base
+{
+    [SiTrace]
+    [SiException]
+    internal class SmartInspectAspects
+    {
+    }
+}

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using SolFS.Communication;
+
+using BRISANEX.Base.Common;
+using BRISANEX.Base.Common.Literals;
+
+using telnorix.Application;
+using telnorix.Application.Events;
+using telnorix.Application.Interfaces;
+using telnorix.Application.NavigationServices;
+using telnorix.Application.UserInterface;
+using telnorix.Application.BaseActions;
+using BRISANEX.Base.Common.DataObjects;
+using System.ComponentModel;
+
+namespace BRISANEX.Base.Common
+{
+    public class BRISANEXEventHandler : Singleton<BRISANEXEventHandler>
+    {
+        private class EventSubscription
+        {
+            public bool ReceiveNotificationsFromChilds { get; private set; }
+            public IComponent Module { get; private set; }
+            public GenericEventHandler EventHandler { get; private set; }
+
+            public EventSubscription(IComponent module, GenericEventHandler handler)
+            {
+                Module = module;
+                EventHandler = handler;
+                ReceiveNotificationsFromChilds = false;
+            }
+
+            public EventSubscription(IComponent module, GenericEventHandler handler, bool receiveNotificationsFromChilds)
+                : this(module, handler)
+            {
+                ReceiveNotificationsFromChilds = receiveNotificationsFromChilds;
+            }
+        }
+
+        #region Static properties
+        public static BRISANEXEventHandler Dispatcher
+        {
+            get
+            {
+                return BRISANEXEventHandler.Context;
+            }
+        }
+        #endregion
+
+
+        #region Constructor
+        public BRISANEXEventHandler() : base()
+        {
+            m_eventSubscribers = new Dictionary<string, List<EventSubscription>>();
+        }	
+        #endregion
+
+
+        #region Register and Unregister subscribers
+        public void RegisterSubscriber(string eventID, IComponent module, GenericEventHandler eventHandler)
+        {
+            List<EventSubscription> _es;
+            IComponent _m = module;
+            GenericEventHandler _eh = eventHandler;
+
+            if (!m_eventSubscribers.ContainsKey(eventID))
+            {
+                m_eventSubscribers.Add(eventID, new List<EventSubscription>());
+            }
+
+            _es = m_eventSubscribers[eventID];
+
+            if (_es.Find(delegate(EventSubscription _es_) { return (_es_.Module == _m) && (_es_.EventHandler == _eh); }) == null)
+            {
+                _es.Add(new EventSubscription(_m, _eh));
+            }
+        }
+
+
+
+        public void UnregisterSubscriber(string eventID, IComponent module, GenericEventHandler eventHandler)
+        {
+            List<EventSubscription> _es;
+            EventSubscription _es_;
+            IComponent _m = module;
+            GenericEventHandler _eh = eventHandler;
+
+            if (!m_eventSubscribers.ContainsKey(eventID))
+            {
+                m_eventSubscribers.Add(eventID, new List<EventSubscription>());
+            }
+            
+            _es = m_eventSubscribers[eventID];
+
+            if (_es == null)
+            {
+                _es = new List<EventSubscription>();
+            }
+
+            _es_ = _es.Find(delegate(EventSubscription _es__) { return (_es__.Module == _m) && (_es__.EventHandler == _eh); });
+
+            if (_es_ != null)
+            {
+                _es.Remove(_es_);
+            }
+        }
+        #endregion
+
+
+        #region Dispatch events
+        public void DispatchEvents(object sender, GenericEventArgs e)
+        {
+            List<EventSubscription> _es;
+            bool _dispatchEvent;
+
+            if (m_eventSubscribers.ContainsKey(e.EventType))
+            {
+
+                _es = m_eventSubscribers[e.EventType];
+
+                if (_es != null)
+                {
+                    for (int _i = 0; _i < _es.Count; _i++)
+                    {
+                        EventSubscription _subscription = _es[_i];
+                        _dispatchEvent = true;
+
+                        // Avoid receiving notifications from childs to avoid loops
+                        if (_subscription.ReceiveNotificationsFromChilds)
+                        {
+                            if (sender is IAppModuleVisual)
+                            {
+                                IAppModuleVisual _visualAppModule = (IAppModuleVisual)sender;
+                                if (_visualAppModule.CallerModule == _subscription.Module)
+                                {
+                                    _dispatchEvent = false;
+                                }
+                            }
+                        }
+                        if (_dispatchEvent)
+                        {
+                            this.OnDispatchEvent(_subscription.EventHandler, sender, e);
+                        }
+                    }
+                }
+            }
+        }
+
+        private void OnDispatchEvent(GenericEventHandler eventHandler, object sender, GenericEventArgs e)
+        {
+            if (eventHandler != null)
+            {
+                eventHandler(sender, e);
+            }
+        }
+        #endregion
+
+        ///////////////////////////////////////////////////
+        //    PRIVATE ATTRIBUTES                         //
+        ///////////////////////////////////////////////////
+
+        #region Private attributes declaration
+        private Dictionary<string, List<EventSubscription>> m_eventSubscribers;
+        #endregion
+    }
+}

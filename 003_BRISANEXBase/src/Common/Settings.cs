@@ -1,0 +1,6 @@
+namespace BRISANEX.Base.Common
+{
+    public class Settings
+    {
+    }
+}

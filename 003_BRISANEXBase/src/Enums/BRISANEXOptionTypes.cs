@@ -1,0 +1,41 @@
+namespace BRISANEX.Base.Enums
+{
+    /// <summary>
+    /// Option types IDs
+    /// </summary>
+
+    public enum BRISANEXOptionTypes
+    {
+        OPT_ACC_NUM_ITEM_TO_DISPLAY = 1,
+        OPT_ACC_MSG_MULTIPART_FORMAT = 2,
+        OPT_ACC_SHOW_PREV_PANE_HEADER = 3,
+        OPT_ACC_LOCAL_DATE_FORMAT = 4,
+        OPT_ACC_LOCAL_NUMBER_FORMAT = 5,
+        OPT_ACC_LOCAL_FIRST_WEEK_DAY = 6,
+        OPT_ACC_SEND_FULL_HEADERS = 7,
+        OPT_ACC_SHOW_TIPS = 8,
+        OPT_ACC_LAST_TIP = 9,
+        OPT_ACC_VIEW_TAB_DO_GENER = 10,
+        OPT_ACC_VIEW_TAB_DO_ADMIN = 11,
+        OPT_ACC_VIEW_TAB_DO_OPTIO = 12,
+        OPT_ACC_BUT_ONLY_IMAGES = 13,
+        OPT_ACC_SHOW_SEND = 14,
+        OPT_ACC_SHOW_TO_INBOX = 15,
+        OPT_ACC_SHOW_OPEN = 16,
+        OPT_ACC_SHOW_PRINT = 17,
+        OPT_ACC_SHOW_DOWNLOAD = 18,
+        OPT_ACC_SHOW_HEADER = 19,
+        OPT_ACC_SHOW_EXPORT = 20,
+        OPT_ACC_ATTACHMENT_FORMAT = 21,
+        OPT_ACC_ENTIRE_WORD_SEARCH = 22,
+        OPT_SEARCH_COLS_WIDTH = 23,
+        OPT_MOST_USED_WORDS_NUM = 24,
+        OPT_SHOW_MESSAGE_PREVIEW = 25,
+        OPT_ENABLE_EXPORT_SPLIT = 26,
+        OPT_EXPORT_SPLIT_SIZE = 27,
+        OPT_LOGIN_AUDITING_NUM_RESULTS = 28,
+        OPT_OPT_BAD_MESSAGES_NUM_RESULTS = 29,
+        OPT_TOP_SENDERS_NUM = 30,
+        OPT_TOP_RECIPIENTS_NUM = 31
+    }
+}

@@ -1,0 +1,10 @@
+namespace BRISANEX.Base.Helpers
+{
+	public class InternalPassword
+	{
+		public static string GetValue()
+		{
+			return "<internal-password>";
+		}
+	}
+}

@@ -1,0 +1,28 @@
+/*
+ * Appends timestamped debug lines, prefixed with class and method names, to a log file in the
+ * application data folder. This happens only while the debugEnabled setting is on; otherwise each
+ * call does nothing.
+ */
+using System;
+using System.IO;
+using BRISANEX.Client.OL.Properties;
+using BRISANEX.API.Base;
+
+namespace BRISANEX.Client.OL {
+    public static class Log {
+        
+        static string _logfile {
+            get {
+                return Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, string.Format("{0}.log", "BRISANEX.Client.OL"));
+            }
+        }
+
+        
+        public static void write(string className, string method, string msg) {
+            if (Settings.Default.debugEnabled) {
+                var now = string.Format("{0:yyyy-MM-dd HH:mm:ss} {1}:{2} - {3}", DateTime.Now, className, method, msg);
+                File.AppendAllText(_logfile, now + Environment.NewLine);
+            }
+        }
+    }
+}

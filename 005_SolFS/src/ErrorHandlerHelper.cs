@@ -1,0 +1,6 @@
+using System.Collections;
+
+public class ErrorHandlerHelper
+{
+	public static Hashtable g_ErrorMessages = new Hashtable();
+}

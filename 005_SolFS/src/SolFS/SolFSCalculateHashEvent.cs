@@ -1,0 +1,4 @@
+namespace SolFS
+{
+	public delegate void SolFSCalculateHashEvent(SolFSStorage Sender, byte[] buffer, byte[] hashBuffer, ref int Result);
+}

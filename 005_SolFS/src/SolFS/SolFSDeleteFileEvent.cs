@@ -1,0 +1,4 @@
+namespace SolFS
+{
+	public delegate void SolFSDeleteFileEvent(SolFSStorage Sender, string FileName, ref int Result);
+}

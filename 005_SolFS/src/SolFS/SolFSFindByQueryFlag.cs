@@ -1,0 +1,7 @@
+namespace SolFS
+{
+	public struct SolFSFindByQueryFlag
+	{
+		public const uint fqfRecurseSubdirectories = 1u;
+	}
+}

@@ -1,0 +1,4 @@
+namespace SolFS
+{
+	public delegate void SolFSFlushFileEvent(SolFSStorage Sender, uint FileHandle, ref int Result);
+}

@@ -1,0 +1,7 @@
+namespace SolFS
+{
+	public struct SolFSFormatFlag
+	{
+		public const int ffFastFormat = 1;
+	}
+}

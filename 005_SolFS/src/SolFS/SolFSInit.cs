@@ -1,0 +1,18 @@
+using System;
+using System.Security.Permissions;
+using System.Runtime.ConstrainedExecution;
+
+namespace SolFS
+{
+	public class SolFSInit
+	{
+		public SolFSInit()
+		{
+		}
+
+		public void pw()
+		{		
+				GC.SuppressFinalize(this);
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace SolFS
+{
+	public delegate void SolFSSetFileSizeEvent(SolFSStorage Sender, uint FileHandle, ulong NewSize, ref int Result);
+}

@@ -1,0 +1,10 @@
+using System.Globalization;
+
+namespace telnorix.Base.Interfaces
+{
+    public interface IBackgroundProcessor
+    {
+        CultureInfo Culture { get; set; }
+        void DoWork();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace telnorix.Base.Interfaces
+{
+    public interface ICryptoSaltProvider
+    {
+        Byte[] Salt { get; }
+    }
+}

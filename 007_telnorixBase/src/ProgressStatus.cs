@@ -1,0 +1,13 @@
+namespace telnorix.Base
+{
+	/// <summary>
+	/// Summary description for ProcessStatus.
+	/// </summary>
+	public enum ProgressStatus
+	{
+		NotStarted = 0,
+		InProgress,
+		Completed,
+		Failed
+	}
+}
