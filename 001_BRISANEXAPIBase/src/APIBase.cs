@@ -68,7 +68,7 @@ namespace BRISANEX.API.Base
 			}
 		}
 
-		public static void InitRequest(HttpRequestMessage request, HttpClient client, string username, string password, string publicKey, string clientRev, int serverVersion, string acceptRespType)
+		public static void InitRequest(HttpRequestMessage request, HttpClient client, string username, string password, string publicKey, string clientRev, int serverVersion = 1, string acceptRespType = null)
 		{
 			try
 			{

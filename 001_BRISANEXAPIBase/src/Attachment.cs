@@ -1,6 +1,13 @@
+using PostSharp.Aspects;
+using PostSharp.Extensibility;
+using Gurock.SmartInspect.PostSharp;
+
 namespace BRISANEX.API.Base
 {
     // 附件数据模型
+    [SiTrace]
+    [SiException]
+    [SiField]
     public class Attachment
     {
         private int _id;                // 附件Id

@@ -119,7 +119,7 @@ namespace BRISANEX.API.Client
         /// <param name="clientVersion">client version</param>
         /// <param name="errorMsg">[OUTPUT] Description of error</param>
         /// <returns></returns>
-        public static int GetServerVersion(string url, string clientVersion, out string errorMsg)
+        public static int GetServerVersion(string url, string clientVersion, ref string errorMsg)
         {
             errorMsg = string.Empty;
             int serverVersion = 1;
@@ -176,7 +176,7 @@ namespace BRISANEX.API.Client
         /// <param name="loggedUser">[OUTPUT] Logged user when login successful</param>
         /// <param name="errorMsg">[OUTPUT] Description of error</param>
         /// <returns></returns>
-        public static int APILogin(string url, string username, string password, string publicKey, string clientVersion, int serverVersion, out User loggedUser, out string errorMsg)
+        public static int APILogin(string url, string username, string password, string publicKey, string clientVersion, int serverVersion, ref User loggedUser, ref string errorMsg)
         {
             string requestUri = "api/logins";
 
@@ -245,7 +245,7 @@ namespace BRISANEX.API.Client
         /// <param name="serverVersion">server version</param>
         /// <param name="errorMsg">[OUTPUT] Description of error</param>
         /// <returns></returns>
-        public static Task<Stream> GetMessageFile(string url, string username, string password, string publicKey, string clientVersion, int msgId, out string errorMsg, int serverVersion = 1)
+        public static Task<Stream> GetMessageFile(string url, string username, string password, string publicKey, string clientVersion, int msgId, ref string errorMsg, int serverVersion = 1)
         {
             Task<Stream> returnValue = default(Task<Stream>);
 
@@ -341,7 +341,7 @@ namespace BRISANEX.API.Client
         /// <param name="serverVersion">server version</param>
         /// <param name="errorMsg">[OUTPUT] Description of error</param>
         /// <returns></returns>
-        public static SearchResult GetSearchResult(string url, string username, string password, string publicKey, int srcId, string page_range, string sortColumn, int sortDirection, string clientVersion, int serverVersion, out string errorMsg)
+        public static SearchResult GetSearchResult(string url, string username, string password, string publicKey, int srcId, string page_range, string sortColumn, int sortDirection, string clientVersion, int serverVersion, ref string errorMsg)
         {
             SearchResult returnValue = default(SearchResult);
 
@@ -467,7 +467,7 @@ namespace BRISANEX.API.Client
         /// <param name="serverVersion">server version</param>
         /// <param name="errorMsg">[OUTPUT] Description of error</param>
         /// <returns></returns>
-        public static int CreateSearch(string url, string username, string password, string publicKey, Search newSearch, string clientVersion, int serverVersion, out string errorMsg)
+        public static int CreateSearch(string url, string username, string password, string publicKey, Search newSearch, string clientVersion, int serverVersion, ref string errorMsg)
         {
             int returnValue = 0;
 
