@@ -259,7 +259,7 @@ namespace telnorix.Application.MenuBase.Controllers
 
 
                     // Add menu description to following tree only //
-                    if (!menuDefition.IsPlaceholder && menuDefition.HasChildMenus)
+                    if (!menuDefition.IsPlaceholder || menuDefition.HasChildMenus)
                     {
                         
                         menuList.Add(menuDefition);
