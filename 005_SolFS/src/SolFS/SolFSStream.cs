@@ -124,6 +124,10 @@ namespace SolFS
 				CheckClosed();
 				return m_Position;
 			}
+			set
+			{
+				Seek(value, SeekOrigin.Begin);
+			}
 		}
 	}
 }
