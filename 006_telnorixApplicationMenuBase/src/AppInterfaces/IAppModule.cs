@@ -7,7 +7,6 @@ namespace telnorix.Application.Interfaces
     /// </summary>
     public interface IAppModuleCore
     {
-        void StartModule();
     }
 
     /// <summary>
