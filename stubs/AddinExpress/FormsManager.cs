@@ -36,19 +36,22 @@ namespace AddinExpress.OL
         public object ExplorerObj { get; internal set; }
         public object FolderObj => (ExplorerObj as Outlook.Explorer)?.CurrentFolder;
 
-        /// <summary>Showing a docked form brings its frame back into the pane.</summary>
+        /// <summary>Showing a docked form brings its frame to the front of the pane.</summary>
         protected override void SetVisibleCore(bool value)
         {
-            var frame = Parent;
-            if (value && frame?.Parent != null && !frame.Visible)
-            {
-                foreach (Control other in frame.Parent.Controls) if (other != frame) other.Visible = false;
-                frame.Visible = true;
-                frame.BringToFront();
-                frame.Parent.Visible = true;
-                frame.Parent.BringToFront();
-            }
+            if (value) Reveal();
             base.SetVisibleCore(value);
+        }
+
+        internal void Reveal()
+        {
+            var frame = Parent;
+            if (frame?.Parent == null) return;
+            foreach (Control other in frame.Parent.Controls) if (other != frame) other.Visible = false;
+            frame.Visible = true;
+            frame.BringToFront();
+            frame.Parent.Visible = true;
+            frame.Parent.BringToFront();
         }
 
         internal bool RaiseCloseButtonClick()
@@ -162,8 +165,8 @@ namespace AddinExpress.OL
                 _instances.Add(form);
             }
             if (form.Parent == null) Dock(form, explorer.PaneHost);
-            form.Parent.Visible = false;
             form.Show();
+            form.Reveal();
             return form;
         }
 
