@@ -27,6 +27,8 @@ namespace BRISANEX.Client.OL.Tests
         public readonly Form Explorer = new Form();
         public readonly AddinModule Module;
 
+        readonly string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
         public AddinFixture()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
@@ -55,6 +57,7 @@ namespace BRISANEX.Client.OL.Tests
         {
             Server.Dispose();
             Explorer.Dispose();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
             try { Directory.Delete(Home, true); } catch (IOException) { }
         }
 
