@@ -74,8 +74,10 @@ namespace OutlookHost
                 var tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
                 tree.Nodes.Add(Node(root));
                 tree.ExpandAll();
+                MAPIFolder picked = null;
+                tree.AfterSelect += (s, e) => picked = e.Node?.Tag as MAPIFolder;
                 AddButtons(form, tree);
-                return form.ShowDialog(owner) == DialogResult.OK ? tree.SelectedNode?.Tag as MAPIFolder : null;
+                return form.ShowDialog(owner) == DialogResult.OK ? picked : null;
             }
         }
 
