@@ -2,18 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using SolFS.Communication;
 
 using BRISANEX.Base.Common;
-using BRISANEX.Base.Common.Literals;
 
 using telnorix.Application;
 using telnorix.Application.Events;
 using telnorix.Application.Interfaces;
-using telnorix.Application.NavigationServices;
-using telnorix.Application.UserInterface;
-using telnorix.Application.BaseActions;
-using BRISANEX.Base.Common.DataObjects;
 using System.ComponentModel;
 
 namespace BRISANEX.Base.Common
@@ -60,7 +54,7 @@ namespace BRISANEX.Base.Common
 
 
         #region Register and Unregister subscribers
-        public void RegisterSubscriber(string eventID, IComponent module, GenericEventHandler eventHandler)
+        public void RegisterSubscriber(string eventID, IComponent module, GenericEventHandler eventHandler, bool receiveNotificationsFromChilds = false)
         {
             List<EventSubscription> _es;
             IComponent _m = module;
@@ -75,7 +69,7 @@ namespace BRISANEX.Base.Common
 
             if (_es.Find(delegate(EventSubscription _es_) { return (_es_.Module == _m) && (_es_.EventHandler == _eh); }) == null)
             {
-                _es.Add(new EventSubscription(_m, _eh));
+                _es.Add(new EventSubscription(_m, _eh, receiveNotificationsFromChilds));
             }
         }
 

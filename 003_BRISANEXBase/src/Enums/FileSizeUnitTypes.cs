@@ -1,9 +1,9 @@
 namespace BRISANEX.Base.Enums
 {
     /// <summary>
-    /// Attachmnets size units.
+    /// File size units.
     /// </summary>
-    public enum AttachmentsSizeUnits
+    public enum FileSizeUnitTypes
     {
         Bytes = 1,
         KB = 1024,

@@ -12,17 +12,17 @@ namespace BRISANEX.Base.Enums
         {
             var cul = Gizmox.WebGUI.Forms.VWGContext.Current.CurrentUICulture;
 
-            if (cul.Name == Languages.IT.ToString())
+            if (string.Equals(cul.TwoLetterISOLanguageName, Languages.IT.ToString(), System.StringComparison.OrdinalIgnoreCase))
             {
                 return 2;
 
             }
-            else if (cul.Name == Languages.FR.ToString())
+            else if (string.Equals(cul.TwoLetterISOLanguageName, Languages.FR.ToString(), System.StringComparison.OrdinalIgnoreCase))
             {
                 return 3;
 
             }
-            else if (cul.Name == Languages.DE.ToString())
+            else if (string.Equals(cul.TwoLetterISOLanguageName, Languages.DE.ToString(), System.StringComparison.OrdinalIgnoreCase))
             {
                 return 4;
             }

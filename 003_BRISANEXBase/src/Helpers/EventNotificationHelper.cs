@@ -3,7 +3,6 @@ using Gizmox.WebGUI.Common;
 using Gizmox.WebGUI.Forms;
 using telnorix.Base;
 using telnorix.Application.Events;
-using BRISANEX.Base.Common.BRISANEXEventHandler;
 
 namespace BRISANEX.Base.Helpers
 {

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 namespace BRISANEX.Base.Helpers
 {
@@ -51,6 +54,42 @@ namespace BRISANEX.Base.Helpers
                         string.Format("{0} B", Math.Round(value, decimalPlaces));
 
             return size;
+        }
+
+        /// <summary>
+        /// Adds the item unless the list holds it already.
+        /// </summary>
+        public static void AddUnique<T>(this List<T> list, T item)
+        {
+            if (!list.Contains(item))
+            {
+                list.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Replaces the characters that a Windows file name cannot hold with '_'.
+        /// </summary>
+        public static string CleanFilename(this string fileName)
+        {
+            var invalid = Path.GetInvalidFileNameChars().Concat("<>:\"/\\|?*");
+            return invalid.Aggregate(fileName, (name, c) => name.Replace(c, '_'));
+        }
+
+        /// <summary>
+        /// True when both are null, or when one starts with the other (an empty string matches only an empty one).
+        /// </summary>
+        public static bool StartEq(this string value, string other, StringComparison comparison)
+        {
+            if (value == null || other == null)
+            {
+                return value == other;
+            }
+            if (value.Length == 0 || other.Length == 0)
+            {
+                return value.Length == other.Length;
+            }
+            return value.StartsWith(other, comparison) || other.StartsWith(value, comparison);
         }
     }
 }

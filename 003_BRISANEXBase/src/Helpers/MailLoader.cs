@@ -2,7 +2,6 @@ using System.Net.Mail;
 using Gizmox.WebGUI.Common;
 using System.Net.Mime;
 
-using BRISANEX.Base.ControllerModel;
 
 namespace BRISANEX.Base.Helpers
 {

@@ -1,0 +1,10 @@
+using Interop.xlsgen;
+
+namespace BRISANEX.Base.Excel
+{
+    public interface IExcelHelper
+    {
+        IXlsEngine engine { get; }
+        void Initialize();
+    }
+}
