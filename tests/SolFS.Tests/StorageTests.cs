@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using BRISANEX.Base.Helpers;
 using SolFS;
 using Xunit;
 
@@ -67,6 +68,17 @@ namespace SolFS.Tests
             }
             SolFSStorage.CheckAndRepair(path, 512, 0, "");
             Assert.True(SolFSStorage.IsSolFSStorage(path));
+        }
+
+        [Fact]
+        public void ExtractFileStopsAtTheRegistrationKey()
+        {
+            WriteFile("\\mail.eml", "Subject: archived");
+            st.Close();
+            int code = SolFSHelper.ExtractFile(path, "\\mail.eml", out byte[] buffer, out string error);
+            Assert.Equal(SolFSErrorCode.errLicenseKeyNotSet, code);
+            Assert.Equal("SolFSStorage.SetRegistrationKey() returns -34 - License key not set", error);
+            Assert.Null(buffer);
         }
 
         [Fact]
