@@ -65,14 +65,11 @@ namespace BRISANEX.Base.Helpers
         /// <summary>
         /// Key structure (dll)
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Size = 12)]
+        [StructLayout(LayoutKind.Sequential)]
         public struct KEY_ST
         {
-            [FieldOffset(0)]
             public IntPtr key;
-            [FieldOffset(4)]
             public uint len;
-            [FieldOffset(8)]
             public uint code;
 
             public KEY_ST(byte[] key, uint code)
