@@ -19,10 +19,13 @@ namespace ApiServer
         readonly HttpListener listener = new HttpListener();
         readonly Archive archive;
         readonly Dictionary<int, Search> searches = new Dictionary<int, Search>();
+        readonly Dictionary<int, DateTime> readyAt = new Dictionary<int, DateTime>();
         readonly string publicKey;
         int lastSearchId;
 
         public int Version { get; set; }
+        // How long a new search runs before its results can be read (0: at once).
+        public TimeSpan SearchDelay { get; set; }
         public string Url { get; private set; }
 
         public ArchiveServer(int port, string dataFolder, int version)
@@ -122,6 +125,7 @@ namespace ApiServer
                     s.Id = ++lastSearchId;
                     s.UserId = user.Id;
                     searches[s.Id] = s;
+                    readyAt[s.Id] = DateTime.UtcNow + SearchDelay;
                 }
                 res.StatusCode = 201;
                 res.AddHeader("Location", Url + "api/searches/" + s.Id);
@@ -135,6 +139,8 @@ namespace ApiServer
                 return;
             }
             if (p.Length == 3) { Json(res, search); return; }
+            lock (searches)
+                if (DateTime.UtcNow < readyAt[id]) { Json(res, new SearchResult { Id = id, Output = "The search is still running" }); return; }
             var found = Archive.Sort(archive.Find(search), req.QueryString["sort_column"], req.QueryString["sort_type"] == "0" ? 0 : 1).ToList();
             string range = req.QueryString["page_range"];
             if (range == null) { Json(res, found.Select(m => m.ToMessage())); return; }

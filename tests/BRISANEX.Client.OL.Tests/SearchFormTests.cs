@@ -119,6 +119,11 @@ namespace BRISANEX.Client.OL.Tests
             finally { f.Module.Password = "Archive#2024"; }
             Assert.StartsWith(Resources.Errors_while_getting_data + ": ", C<Label>("lblResult").Text);
 
+            f.Server.SearchDelay = TimeSpan.FromMinutes(1);
+            try { Click("btnSearch_Click"); }
+            finally { f.Server.SearchDelay = TimeSpan.Zero; }
+            Assert.Equal(Resources.Your_Search_need_a_long_time_t, C<Label>("lblResult").Text);
+
             C<CheckBox>("chkFlaggedAsSpam").Checked = true;
             Click("btnResetForm_Click");
             Assert.Equal("", C<TextBox>("txtSubject").Text);
