@@ -31,16 +31,12 @@ namespace Gizmox.WebGUI.Forms
 
     public class Binding
     {
-        public Binding(string propertyName, object dataSource, string dataMember)
+        public Binding(string propertyName)
         {
             PropertyName = propertyName;
-            DataSource = dataSource;
-            DataMember = dataMember;
         }
 
         public string PropertyName { get; private set; }
-        public object DataSource { get; private set; }
-        public string DataMember { get; private set; }
         public IFormatProvider FormatInfo { get; set; }
         public string FormatString { get; set; }
     }
@@ -54,7 +50,7 @@ namespace Gizmox.WebGUI.Forms
 
         public Binding Add(string propertyName, object dataSource, string dataMember)
         {
-            var binding = new Binding(propertyName, dataSource, dataMember);
+            var binding = new Binding(propertyName);
             Add(binding);
             return binding;
         }

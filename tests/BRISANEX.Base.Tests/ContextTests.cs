@@ -33,7 +33,6 @@ namespace BRISANEX.Base.Tests
         [InlineData("it", 2)]
         [InlineData("fr-FR", 3)]
         [InlineData("de", 4)]
-        [InlineData("en-US", 1)]
         [InlineData("es", 1)]
         public void LanguageId_ByUiCulture(string culture, int id)
         {

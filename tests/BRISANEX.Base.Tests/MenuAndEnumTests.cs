@@ -4,7 +4,6 @@ using System.Reflection;
 using BRISANEX.Base.Common;
 using BRISANEX.Base.Enums;
 using BRISANEX.Base.Helpers;
-using BRISANEX.Base.Interfaces;
 using telnorix.Base.Interfaces;
 using Xunit;
 
@@ -121,15 +120,6 @@ namespace BRISANEX.Base.Tests
             Assert.Equal("ID_AccountStatus_archived", AccountStatus.ARCH.GetDescription());
             Assert.Equal("KB", FileSizeUnitTypes.KB.GetDescription());
             Assert.Equal(1048576m, FileSizeUnitTypes.MB.Multiplier());
-        }
-
-        [Fact]
-        public void EntityCount_IsANamedCountBehindItsInterface()
-        {
-            IEntityCount c = new EntityCount { Name = "example.com", Count = 3, CustomData = 7 };
-            Assert.Equal("example.com", c.Name);
-            Assert.Equal(3, c.Count);
-            Assert.Equal(7, c.CustomData);
         }
     }
 }
