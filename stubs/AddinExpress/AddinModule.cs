@@ -16,13 +16,7 @@ namespace AddinExpress.MSO
 
     public enum ADXOfficeHostApp { ohaOutlook = 8 }
 
-    public class ADXOlExplorerBeforeFolderSwitchEventArgs : EventArgs
-    {
-        public ADXOlExplorerBeforeFolderSwitchEventArgs(object explorer, object newFolder) { Explorer = explorer; NewFolder = newFolder; }
-        public object Explorer { get; }
-        public object NewFolder { get; }
-        public bool Cancel { get; set; }
-    }
+    public class ADXOlExplorerBeforeFolderSwitchEventArgs : EventArgs { }
 
     public class ADXAddinModule : Component
     {
@@ -41,7 +35,6 @@ namespace AddinExpress.MSO
 
         public event ADXEvents_EventHandler AddinInitialize;
         public event ADXEvents_EventHandler AddinStartupComplete;
-        public event ADXEvents_EventHandler AddinBeginShutdown;
 
         public virtual IContainer GetContainer() => null;
         public virtual void UninstallControls() { }
@@ -67,8 +60,6 @@ namespace AddinExpress.MSO
         }
 
         public void OnStartupComplete() => Raise(AddinStartupComplete);
-
-        public void OnBeginShutdown() => Raise(AddinBeginShutdown);
 
         void Raise(ADXEvents_EventHandler handler) => Invoke(() => handler?.Invoke(this, EventArgs.Empty));
 

@@ -21,12 +21,7 @@ namespace AddinExpress.MSO
     [Flags]
     public enum ADXRibbons { msrOutlookExplorer = 1, msrOutlookMailRead = 2, msrOutlookMailCompose = 4 }
 
-    public interface IRibbonControl
-    {
-        string Id { get; }
-        object Context { get; }
-        string Tag { get; }
-    }
+    public interface IRibbonControl { }
 
     public class ADXCommandBarControlCollection : Collection<ADXCommandBarControl> { }
 
@@ -39,7 +34,6 @@ namespace AddinExpress.MSO
         public bool Temporary { get; set; }
         public int UpdateCounter { get; set; }
         public bool Visible { get; set; } = true;
-        public bool Enabled { get; set; } = true;
     }
 
     public class ADXOlExplorerCommandBar : ADXCommandBar
@@ -51,7 +45,6 @@ namespace AddinExpress.MSO
     public class ADXOlInspectorCommandBar : ADXCommandBar
     {
         public ADXOlInspectorCommandBar(IContainer container) : base(container) { }
-        public ADXOlInspectorItemTypes ItemTypes { get; set; } = ADXOlInspectorItemTypes.olMailItem;
     }
 
     public class ADXOlExplorerMainMenu : ADXCommandBar
@@ -65,7 +58,6 @@ namespace AddinExpress.MSO
         protected ADXCommandBarControl(IContainer container) { container?.Add(this); }
         public string Caption { get; set; }
         public string ControlTag { get; set; }
-        public string Tag { get; set; }
         public int Id { get; set; } = 1;
         public int BeforeID { get; set; }
         public bool Temporary { get; set; }
@@ -106,7 +98,6 @@ namespace AddinExpress.MSO
         public string Id { get; set; }
         public string Caption { get; set; }
         public bool Visible { get; set; } = true;
-        public bool Enabled { get; set; } = true;
         public ADXRibbons Ribbons { get; set; }
         public Color ImageTransparentColor { get; set; }
         public ADXRibbonControlCollection Controls { get; } = new ADXRibbonControlCollection();
@@ -121,16 +112,9 @@ namespace AddinExpress.MSO
         public ADXRibbonButton(IContainer container) : base(container) { }
         public event ADXRibbonOnAction_EventHandler OnClick;
 
-        /// <summary>Clicked on the ribbon of the window whose object (explorer or inspector) is given.</summary>
-        public void DoClick(object context, bool pressed = false) =>
-            ADXAddinModule.Invoke(() => OnClick?.Invoke(this, new RibbonControl(Id, context), pressed));
+        /// <summary>Clicked on the ribbon (the host calls it).</summary>
+        public void DoClick() => ADXAddinModule.Invoke(() => OnClick?.Invoke(this, new RibbonControl(), false));
 
-        class RibbonControl : IRibbonControl
-        {
-            public RibbonControl(string id, object context) { Id = id; Context = context; }
-            public string Id { get; }
-            public object Context { get; }
-            public string Tag => null;
-        }
+        class RibbonControl : IRibbonControl { }
     }
 }

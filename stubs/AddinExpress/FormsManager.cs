@@ -32,9 +32,7 @@ namespace AddinExpress.OL
 
         public event ADXCloseButtonClickEventHandler ADXCloseButtonClick;
 
-        public ADXOlFormsCollectionItem Item { get; internal set; }
         public object ExplorerObj { get; internal set; }
-        public object FolderObj => (ExplorerObj as Outlook.Explorer)?.CurrentFolder;
 
         /// <summary>Showing a docked form brings its frame to the front of the pane.</summary>
         protected override void SetVisibleCore(bool value)
@@ -64,9 +62,7 @@ namespace AddinExpress.OL
 
     public class FolderSwitchEventArgs : EventArgs
     {
-        public FolderSwitchEventArgs(object explorer, object srcFolder, object dstFolder) { ExplorerObj = explorer; SrcFolder = srcFolder; DstFolder = dstFolder; }
-        public object ExplorerObj { get; }
-        public object SrcFolder { get; }
+        public FolderSwitchEventArgs(object dstFolder) { DstFolder = dstFolder; }
         public object DstFolder { get; }
     }
 
@@ -88,21 +84,17 @@ namespace AddinExpress.OL
         public ADXOlFormsManager(IContainer container) { container?.Add(this); Items = new ADXOlFormsCollection(this); }
 
         public ADXOlFormsCollection Items { get; }
-        public ADXAddinModule Owner { get; private set; }
         public event FolderSwitch_EventHandler ADXFolderSwitch;
 
-        public void SetOwner(ADXAddinModule owner) { Owner = owner; }
+        public void SetOwner(ADXAddinModule owner) { }
 
         internal void Connect(Outlook.ApplicationClass app)
         {
             var explorer = app.Explorer;
-            Outlook.MAPIFolder previous = explorer.CurrentFolder;
             explorer.FolderSwitch += () =>
             {
-                var src = previous;
-                previous = explorer.CurrentFolder;
                 foreach (var item in Items) item.ApplyTo(explorer);
-                ADXAddinModule.Invoke(() => ADXFolderSwitch?.Invoke(this, new FolderSwitchEventArgs(explorer, src, explorer.CurrentFolder)));
+                ADXAddinModule.Invoke(() => ADXFolderSwitch?.Invoke(this, new FolderSwitchEventArgs(explorer.CurrentFolder)));
             };
         }
 
@@ -176,7 +168,6 @@ namespace AddinExpress.OL
             if (type == null) { ADXAddinModule.ErrorHandler?.Invoke(new TypeLoadException("Form class not found: " + FormClassName)); return null; }
             ADXOlForm form = null;
             ADXAddinModule.Invoke(() => form = (ADXOlForm)Activator.CreateInstance(type));
-            if (form != null) form.Item = this;
             return form;
         }
 

@@ -85,7 +85,6 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>Shows Outlook's "Select Folder" dialog; null when cancelled.</summary>
         public Func<MAPIFolder> FolderPicker { get; set; }
         public event Action<InspectorClass> InspectorActivated;
-        public event Action<InspectorClass> InspectorClosed;
 
         public ApplicationClass(string mailboxName)
         {
@@ -142,7 +141,6 @@ namespace Microsoft.Office.Interop.Outlook
         public void CloseInspector(InspectorClass inspector)
         {
             if (CurrentInspector == inspector) CurrentInspector = null;
-            InspectorClosed?.Invoke(inspector);
         }
 
         internal void Display(MailItemClass item) => OpenInspector(item);
@@ -205,7 +203,6 @@ namespace Microsoft.Office.Interop.Outlook
     {
         public FolderClass ParentFolder { get; internal set; }
         internal ApplicationClass App { get; set; }
-        public bool Saved { get; private set; }
 
         public string Subject { get; set; }
         public string To { get; set; }
@@ -220,7 +217,7 @@ namespace Microsoft.Office.Interop.Outlook
             return dest.AddMail(this);
         }
 
-        public void Save() => Saved = true;
+        public void Save() { }
         public void Display(object Modal = null) => App?.Display(this);
     }
 
@@ -234,7 +231,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         /// <summary>The part of the explorer window where add-in forms are docked (set by the host).</summary>
         public System.Windows.Forms.Control PaneHost { get; set; }
-        public event Action<MAPIFolder> BeforeFolderSwitch;
         public event Action FolderSwitch;
 
         public MAPIFolder CurrentFolder
@@ -244,7 +240,6 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 if (!(value is FolderClass)) throw new ArgumentException("Not a folder of this mailbox.");
                 if (value == _current) return;
-                BeforeFolderSwitch?.Invoke(value);
                 _current = value;
                 FolderSwitch?.Invoke();
             }

@@ -57,7 +57,7 @@ namespace OutlookHost
                 _ribbon.Items.Add(new ToolStripLabel($"[{tab.Caption}]") { Font = new Font(Font, FontStyle.Bold) });
                 foreach (var group in tab.Controls.OfType<ADXRibbonGroup>().Where(g => g.Visible))
                     foreach (var button in group.Controls.OfType<ADXRibbonButton>().Where(b => b.Visible))
-                        _ribbon.Items.Add(new ToolStripButton(button.Caption, null, (s, e) => button.DoClick(_inspector)));
+                        _ribbon.Items.Add(new ToolStripButton(button.Caption, null, (s, e) => button.DoClick()));
             }
             _bars.Visible = _bars.Items.Count > 0;
             _ribbon.Visible = _ribbon.Items.Count > 0;

@@ -11,7 +11,6 @@ namespace Gurock.SmartInspect
 
         public void LogError(string fmt, params object[] args) { Write("Error", string.Format(fmt, args)); }
         public void LogDebug(string fmt, params object[] args) { Write("Debug", string.Format(fmt, args)); }
-        public void LogMessage(string fmt, params object[] args) { Write("Message", string.Format(fmt, args)); }
         public void LogException(Exception e) { Write("Exception", e == null ? "" : e.ToString()); }
 
         private static void Write(string level, string text)
