@@ -66,22 +66,13 @@ namespace AddinExpress.OL
         public object DstFolder { get; }
     }
 
-    public class ADXOlFormsCollection : Collection<ADXOlFormsCollectionItem>
-    {
-        readonly ADXOlFormsManager _manager;
-        internal ADXOlFormsCollection(ADXOlFormsManager manager) { _manager = manager; }
-        protected override void InsertItem(int index, ADXOlFormsCollectionItem item)
-        {
-            item.Manager = _manager;
-            base.InsertItem(index, item);
-        }
-    }
+    public class ADXOlFormsCollection : Collection<ADXOlFormsCollectionItem> { }
 
     public class ADXOlFormsManager : Component
     {
         public delegate void FolderSwitch_EventHandler(object sender, FolderSwitchEventArgs args);
 
-        public ADXOlFormsManager(IContainer container) { container?.Add(this); Items = new ADXOlFormsCollection(this); }
+        public ADXOlFormsManager(IContainer container) { container?.Add(this); Items = new ADXOlFormsCollection(); }
 
         public ADXOlFormsCollection Items { get; }
         public event FolderSwitch_EventHandler ADXFolderSwitch;
@@ -109,7 +100,6 @@ namespace AddinExpress.OL
 
         public ADXOlFormsCollectionItem(IContainer container) { container?.Add(this); }
 
-        public ADXOlFormsManager Manager { get; internal set; }
         public bool AlwaysShowHeader { get; set; }
         public ADXOlCachingStrategy Cached { get; set; }
         public bool CloseButton { get; set; }

@@ -102,12 +102,9 @@ namespace Microsoft.Office.Interop.Outlook
         public Explorer ActiveExplorer() => Explorer;
         public Inspector ActiveInspector() => CurrentInspector;
 
-        public object CreateItemFromTemplate(string TemplatePath, object InFolder = null)
-        {
-            if (!System.IO.File.Exists(TemplatePath)) throw new System.IO.FileNotFoundException("Cannot open the template.", TemplatePath);
-            var folder = (InFolder as FolderClass) ?? Root.Sub("Drafts");
-            return folder.AddMail(new MailItemClass { Subject = System.IO.Path.GetFileNameWithoutExtension(TemplatePath) });
-        }
+        // Reading an Outlook template (.oft/.msg) is not done here; no job of the add-in calls it.
+        public object CreateItemFromTemplate(string TemplatePath, object InFolder = null) =>
+            throw new NotSupportedException("The Outlook stand-in does not read templates: " + TemplatePath);
 
         public MAPIFolder GetDefaultFolder(OlDefaultFolders FolderType)
         {
