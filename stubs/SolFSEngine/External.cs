@@ -1,7 +1,7 @@
 // Stand-in for the SolFS storage engine's native core (see README): the entry points that the
 // managed API calls, over a storage file holding a tree of directories and files with their data,
-// attributes, times and tags. Unregistered, as the engine's KeyFlags say: no transactions, no
-// logo, no encryption; no key is ever accepted.
+// attributes, times and tags, and the storage's password. Unregistered, as the engine's KeyFlags say:
+// no transactions, no logo, no encryption; no key is ever accepted.
 global using static SolFS.Internal.External;
 using System;
 using System.Collections.Generic;
@@ -55,7 +55,8 @@ namespace SolFS.Internal
             public StorageStruct* Struct;
             public FileStream File;
             public uint PageSize;
-            public string Logo;
+            public string Logo, Password = "";
+            public uint Encryption;
             public Node Root;
             public SortedDictionary<ushort, KeyValuePair<ushort, string>> TagNames = new SortedDictionary<ushort, KeyValuePair<ushort, string>>();
             public bool Dirty;
@@ -86,6 +87,8 @@ namespace SolFS.Internal
         internal static void StorageCheck(int result) => oh(result);
 
         static string Str(char* s) => s == null ? null : new string(s);
+
+        static string Str(char* s, uint length) => s == null ? "" : new string(s, 0, (int)length);
 
         static int Run(Func<int> action)
         {
@@ -130,6 +133,8 @@ namespace SolFS.Internal
             w.Write(Encoding.ASCII.GetBytes("SolFSstb"));
             w.Write(st.PageSize);
             w.Write(st.Logo ?? "");
+            w.Write(st.Encryption);
+            w.Write(st.Password);
             w.Write(st.TagNames.Count);
             foreach (var t in st.TagNames) { w.Write(t.Key); w.Write(t.Value.Key); w.Write(t.Value.Value); }
             WriteNode(w, st.Root);
@@ -156,6 +161,8 @@ namespace SolFS.Internal
                 if (Encoding.ASCII.GetString(r.ReadBytes(8)) != "SolFSstb") throw new StorageError(-1);
                 st.PageSize = r.ReadUInt32();
                 st.Logo = r.ReadString();
+                st.Encryption = r.ReadUInt32();
+                st.Password = r.ReadString();
                 for (int i = r.ReadInt32(); i > 0; i--)
                 {
                     ushort id = r.ReadUInt16(), type = r.ReadUInt16();
@@ -298,6 +305,29 @@ namespace SolFS.Internal
             ((StorageStruct*)Storage)->CaseSensitive = (byte)(Value ? 1 : 0);
             return 0;
         }
+
+        internal static int StorageSetEncryption(void* Storage, uint Encryption, char* OldPassword, uint OldPasswordLen, char* NewPassword, uint NewPasswordLen)
+        {
+            if (Encryption != 0u && KeyFlags == 1u)
+                return -33;
+            return Run(() =>
+            {
+                Store st = Writable(Storage);
+                if (st.Password != Str(OldPassword, OldPasswordLen)) return -16;
+                st.Encryption = Encryption;
+                st.Password = Str(NewPassword, NewPasswordLen);
+                Save(st);
+                return 0;
+            });
+        }
+
+        internal static int StorageCheckPassword(void* Storage, char* Password, uint PasswordLen, bool* Valid, uint* ActualEncryption) => Run(() =>
+        {
+            Store st = GetStore(Storage);
+            *Valid = st.Password == Str(Password, PasswordLen);
+            *ActualEncryption = st.Encryption;
+            return 0;
+        });
         #endregion
 
         #region paths and directories

@@ -95,7 +95,7 @@ namespace SolFS.Tests
         }
 
         [Fact]
-        public void UnregisteredEngineRefusesKeysTransactionsAndLogo()
+        public void UnregisteredEngineRefusesKeysTransactionsLogoAndEncryption()
         {
             var e = Assert.Throws<ESolFSError>(() => SolFSStorage.SetRegistrationKey("YOUR-SOLFS-REGISTRATION-KEY"));
             Assert.Equal(SolFSErrorCode.errLicenseKeyNotSet, e.ErrorCode);
@@ -103,6 +103,13 @@ namespace SolFS.Tests
             string other = Path.Combine(dir, "other.sfs");
             Assert.Equal(SolFSErrorCode.errNotImplemented, Code(() => new SolFSStorage(other, true, 512, false, false, '\\', "logo")));
             Assert.Equal(SolFSErrorCode.errNotImplemented, Code(() => new SolFSStorage(other, true, 512, true, false, '\\', "")));
+            using (var storage = new SolFSStorage { FileName = other, StorageEncryption = SolFSEncryption.ecAES256_SHA256, StoragePassword = "pw" })
+            {
+                Assert.Equal(SolFSErrorCode.errNotImplemented, Code(() => storage.Open(StorageOpenMode.somCreateAlways)));
+                storage.StorageEncryption = SolFSEncryption.ecNoEncryption;
+                storage.Open(StorageOpenMode.somCreateAlways);
+                Assert.True(storage.Active);
+            }
             st.Close();
             Assert.Equal(SolFSErrorCode.errNotImplemented, Code(() => new SolFSStorage(path, true, false, '\\')));
         }

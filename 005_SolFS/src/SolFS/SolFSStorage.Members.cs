@@ -82,7 +82,9 @@ namespace SolFS
                 void* st = null;
                 int res;
                 bool create = mode == StorageOpenMode.somCreateNew || mode == StorageOpenMode.somCreateAlways || (mode == StorageOpenMode.somOpenAlways && !File.Exists(m_FileName));
-                fixed (char* name = m_FileName, logo = m_Logo.Length > 0 ? m_Logo : null)
+                bool valid = true;
+                uint encryption;
+                fixed (char* name = m_FileName, logo = m_Logo.Length > 0 ? m_Logo : null, pw = m_StoragePassword)
                 {
                     if (create)
                         res = External.StorageCreate(name, mode == StorageOpenMode.somCreateAlways, m_PageSize, logo, &st, m_PathSeparator, m_UseTransactions, m_UseAccessTime);
@@ -90,7 +92,12 @@ namespace SolFS
                         res = External.StorageOpenReadOnly(name, &st, m_PathSeparator, m_UseTransactions, m_UseAccessTime);
                     else
                         res = External.StorageOpen(name, &st, m_PathSeparator, m_UseTransactions, m_UseAccessTime);
+                    if (res == 0)
+                        res = create ? External.StorageSetEncryption(st, (uint)m_StorageEncryption, null, 0, pw, (uint)m_StoragePassword.Length)
+                            : External.StorageCheckPassword(st, pw, (uint)m_StoragePassword.Length, &valid, &encryption);
                 }
+                if (res == 0 && !valid) res = SolFSErrorCode.errInvalidPassword;
+                if (res != 0 && st != null) External.StorageClose(st);
                 External.oh(res);
                 External.StorageSetCaseSensitive(st, m_CaseSensitive);
                 (*(StorageStruct*)st).AutoCompact = m_AutoCompact;
