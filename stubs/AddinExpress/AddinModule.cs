@@ -50,7 +50,7 @@ namespace AddinExpress.MSO
         {
             _current = this;
             HostApplication = application;
-            var app = application as Outlook.ApplicationClass;
+            var app = Outlook.ComWrapper.Unwrap(application) as Outlook.ApplicationClass;
             if (app != null)
             {
                 foreach (var events in ComponentsOf<ADXOutlookAppEvents>()) events.Connect(app);
@@ -82,9 +82,9 @@ namespace AddinExpress.MSO
         internal void Connect(Outlook.ApplicationClass app)
         {
             var explorer = app.Explorer;
-            explorer.FolderSwitch += () => ADXAddinModule.Invoke(() => ExplorerFolderSwitch?.Invoke(this, explorer));
+            explorer.FolderSwitch += () => ADXAddinModule.Invoke(() => ExplorerFolderSwitch?.Invoke(this, Outlook.ComWrapper.Wrap(explorer)));
             app.InspectorActivated += inspector => ADXAddinModule.Invoke(() =>
-                InspectorActivate?.Invoke(this, inspector, inspector.Item.ParentFolder?.FullFolderPath ?? string.Empty));
+                InspectorActivate?.Invoke(this, Outlook.ComWrapper.Wrap(inspector), inspector.Item.ParentFolder?.FullFolderPath ?? string.Empty));
         }
     }
 }

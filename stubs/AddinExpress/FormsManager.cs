@@ -85,12 +85,9 @@ namespace AddinExpress.OL
             explorer.FolderSwitch += () =>
             {
                 foreach (var item in Items) item.ApplyTo(explorer);
-                ADXAddinModule.Invoke(() => ADXFolderSwitch?.Invoke(this, new FolderSwitchEventArgs(explorer.CurrentFolder)));
+                ADXAddinModule.Invoke(() => ADXFolderSwitch?.Invoke(this, new FolderSwitchEventArgs(Outlook.ComWrapper.Wrap(explorer.CurrentFolder))));
             };
         }
-
-        /// <summary>Docks the item's form in the explorer's pane whatever the folder (the host's pane menu).</summary>
-        public ADXOlForm ShowForm(ADXOlFormsCollectionItem item, object explorer) => item.Show(explorer as Outlook.ExplorerClass);
     }
 
     public class ADXOlFormsCollectionItem : Component
@@ -123,16 +120,20 @@ namespace AddinExpress.OL
 
         public ADXOlForm FormInstances(int index) => _instances[index];
 
-        public ADXOlForm GetForm(object explorer) => _instances.FirstOrDefault(f => f.ExplorerObj == explorer && f.Parent != null && f.Visible);
+        public ADXOlForm GetForm(object explorer)
+        {
+            explorer = Outlook.ComWrapper.Unwrap(explorer);
+            return _instances.FirstOrDefault(f => f.ExplorerObj == explorer && f.Parent != null && f.Visible);
+        }
 
         /// <summary>Shows the form in the explorer when the item is enabled and meant for its current folder; else takes it away.</summary>
         public void ApplyTo(object explorer)
         {
-            var ex = explorer as Outlook.ExplorerClass;
+            var ex = Outlook.ComWrapper.Unwrap(explorer) as Outlook.ExplorerClass;
             if (ex == null) return;
             var path = ex.CurrentFolder?.FullFolderPath;
             if (Enabled && !string.IsNullOrEmpty(FolderName) && string.Equals(path, FolderName, StringComparison.OrdinalIgnoreCase)) Show(ex);
-            else foreach (var form in _instances.Where(f => f.ExplorerObj == explorer).ToArray()) Hide(form);
+            else foreach (var form in _instances.Where(f => f.ExplorerObj == ex).ToArray()) Hide(form);
         }
 
         internal ADXOlForm Show(Outlook.ExplorerClass explorer)

@@ -1,9 +1,12 @@
 // Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): the interfaces the add-in
 // calls, implemented over an in-memory mailbox (root, default folders, mail items, one explorer,
-// inspectors, a folder picker). ApplicationClass is what the host (stubs/OutlookHost) creates.
+// inspectors, a folder picker). ApplicationClass is what the host (stubs/OutlookHost) creates. The
+// interfaces carry Outlook's interface IDs; what the add-in gets through them is a fresh COM object
+// (ComWrapper) at each call, and what it hands back is unwrapped.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Outlook
 {
@@ -11,6 +14,7 @@ namespace Microsoft.Office.Interop.Outlook
 
     public enum OlPane { olOutlookBar = 1, olFolderList = 2, olPreview = 3, olNavigationPane = 4 }
 
+    [ComImport, Guid("00063001-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _Application
     {
         NameSpace GetNamespace(string Type);
@@ -19,16 +23,20 @@ namespace Microsoft.Office.Interop.Outlook
         object CreateItemFromTemplate(string TemplatePath, object InFolder = null);
     }
 
+    [ComImport, Guid("0006F03A-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Application : _Application { }
 
+    [ComImport, Guid("00063002-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _NameSpace
     {
         MAPIFolder GetDefaultFolder(OlDefaultFolders FolderType);
         MAPIFolder PickFolder();
     }
 
+    [ComImport, Guid("0006308B-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface NameSpace : _NameSpace { }
 
+    [ComImport, Guid("00063006-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface MAPIFolder
     {
         string Name { get; set; }
@@ -39,6 +47,7 @@ namespace Microsoft.Office.Interop.Outlook
         void AddToPFFavorites();
     }
 
+    [ComImport, Guid("00063040-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Folders
     {
         int Count { get; }
@@ -46,12 +55,14 @@ namespace Microsoft.Office.Interop.Outlook
         MAPIFolder Add(string Name, object Type);
     }
 
+    [ComImport, Guid("00063041-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Items
     {
         int Count { get; }
         object Item(object Index);
     }
 
+    [ComImport, Guid("00063034-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface MailItem
     {
         string Subject { get; set; }
@@ -65,18 +76,21 @@ namespace Microsoft.Office.Interop.Outlook
         void Display(object Modal = null);
     }
 
+    [ComImport, Guid("00063003-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Explorer
     {
         MAPIFolder CurrentFolder { get; set; }
         void ShowPane(object Pane, bool Visible);
     }
 
+    [ComImport, Guid("00063005-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Inspector
     {
         object CurrentItem { get; }
     }
 
     /// <summary>The running Outlook: one mailbox, one explorer, the inspectors opened on mail items.</summary>
+    [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
     public class ApplicationClass : Application, NameSpace
     {
         public FolderClass Root { get; }
@@ -93,20 +107,20 @@ namespace Microsoft.Office.Interop.Outlook
             Explorer = new ExplorerClass(this) { CurrentFolder = Root.Sub("Inbox") };
         }
 
-        public NameSpace GetNamespace(string Type)
-        {
-            if (Type != "MAPI") throw new ArgumentException("Unknown namespace type: " + Type);
-            return this;
-        }
+        NameSpace _Application.GetNamespace(string Type) =>
+            Type == "MAPI" ? ComWrapper.Wrap<NameSpace>(this) : throw new ArgumentException("Unknown namespace type: " + Type);
 
-        public Explorer ActiveExplorer() => Explorer;
-        public Inspector ActiveInspector() => CurrentInspector;
+        Explorer _Application.ActiveExplorer() => ComWrapper.Wrap<Explorer>(Explorer);
+        Inspector _Application.ActiveInspector() => ComWrapper.Wrap<Inspector>(CurrentInspector);
 
         // Reading an Outlook template (.oft/.msg) is not done here; no job of the add-in calls it.
-        public object CreateItemFromTemplate(string TemplatePath, object InFolder = null) =>
+        object _Application.CreateItemFromTemplate(string TemplatePath, object InFolder) =>
             throw new NotSupportedException("The Outlook stand-in does not read templates: " + TemplatePath);
 
-        public MAPIFolder GetDefaultFolder(OlDefaultFolders FolderType)
+        MAPIFolder _NameSpace.GetDefaultFolder(OlDefaultFolders FolderType) => ComWrapper.Wrap<MAPIFolder>(GetDefaultFolder(FolderType));
+        MAPIFolder _NameSpace.PickFolder() => ComWrapper.Wrap<MAPIFolder>(PickFolder());
+
+        public FolderClass GetDefaultFolder(OlDefaultFolders FolderType)
         {
             switch (FolderType)
             {
@@ -143,6 +157,7 @@ namespace Microsoft.Office.Interop.Outlook
         internal void Display(MailItemClass item) => OpenInspector(item);
     }
 
+    [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
     public class FolderClass : MAPIFolder, Folders, Items
     {
         readonly ApplicationClass _app;
@@ -161,10 +176,10 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public string Name { get; set; }
-        public object Parent => (object)ParentFolder ?? _app;
+        object MAPIFolder.Parent => ComWrapper.Wrap((object)ParentFolder ?? _app);
         public string FullFolderPath => ParentFolder == null ? @"\\" + Name : ParentFolder.FullFolderPath + @"\" + Name;
-        public Folders Folders => this;
-        public Items Items => this;
+        Folders MAPIFolder.Folders => ComWrapper.Wrap<Folders>(this);
+        Items MAPIFolder.Items => ComWrapper.Wrap<Items>(this);
         public void AddToPFFavorites() => IsFavorite = true;
 
         public FolderClass Sub(string name) => _folders.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
@@ -188,14 +203,16 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         int Folders.Count => _folders.Count;
-        MAPIFolder Folders.Item(object Index) => Index is string s ? Sub(s) ?? throw new ArgumentException("Folder not found: " + s) : _folders[Convert.ToInt32(Index) - 1];
-        MAPIFolder Folders.Add(string Name, object Type) => AddFolder(Name);
+        MAPIFolder Folders.Item(object Index) =>
+            ComWrapper.Wrap<MAPIFolder>(Index is string s ? Sub(s) ?? throw new ArgumentException("Folder not found: " + s) : _folders[Convert.ToInt32(Index) - 1]);
+        MAPIFolder Folders.Add(string Name, object Type) => ComWrapper.Wrap<MAPIFolder>(AddFolder(Name));
         int Items.Count => _mails.Count;
-        object Items.Item(object Index) => _mails[Convert.ToInt32(Index) - 1];
+        object Items.Item(object Index) => ComWrapper.Wrap(_mails[Convert.ToInt32(Index) - 1]);
 
         public override string ToString() => FullFolderPath;
     }
 
+    [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
     public class MailItemClass : MailItem
     {
         public FolderClass ParentFolder { get; internal set; }
@@ -206,18 +223,18 @@ namespace Microsoft.Office.Interop.Outlook
         public string SenderName { get; set; }
         public string HTMLBody { get; set; }
         public DateTime ReceivedTime { get; set; } = DateTime.Now;
-        public object Parent => ParentFolder;
+        object MailItem.Parent => ComWrapper.Wrap(ParentFolder);
 
-        public object Move(MAPIFolder DestFldr)
-        {
-            var dest = DestFldr as FolderClass ?? throw new ArgumentException("Not a folder of this mailbox.");
-            return dest.AddMail(this);
-        }
+        public object Move(MAPIFolder DestFldr) =>
+            (ComWrapper.Unwrap(DestFldr) as FolderClass ?? throw new ArgumentException("Not a folder of this mailbox.")).AddMail(this);
+
+        object MailItem.Move(MAPIFolder DestFldr) => ComWrapper.Wrap(Move(DestFldr));
 
         public void Save() { }
         public void Display(object Modal = null) => App?.Display(this);
     }
 
+    [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
     public class ExplorerClass : Explorer
     {
         readonly ApplicationClass _app;
@@ -230,11 +247,14 @@ namespace Microsoft.Office.Interop.Outlook
         public System.Windows.Forms.Control PaneHost { get; set; }
         public event Action FolderSwitch;
 
+        MAPIFolder Explorer.CurrentFolder { get => ComWrapper.Wrap<MAPIFolder>(_current); set => CurrentFolder = value; }
+
         public MAPIFolder CurrentFolder
         {
             get => _current;
             set
             {
+                value = (MAPIFolder)ComWrapper.Unwrap(value);
                 if (!(value is FolderClass)) throw new ArgumentException("Not a folder of this mailbox.");
                 if (value == _current) return;
                 _current = value;
@@ -242,18 +262,21 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
+        // An enum passed as object reaches a COM object as its number.
         public void ShowPane(object Pane, bool Visible)
         {
-            if (Visible) _panes.Add(Pane); else _panes.Remove(Pane);
+            var pane = (OlPane)Convert.ToInt32(Pane);
+            if (Visible) _panes.Add(pane); else _panes.Remove(pane);
         }
 
         public bool IsPaneVisible(OlPane pane) => _panes.Contains(pane);
     }
 
+    [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
     public class InspectorClass : Inspector
     {
         public InspectorClass(MailItemClass item) { Item = item; }
         public MailItemClass Item { get; }
-        public object CurrentItem => Item;
+        object Inspector.CurrentItem => ComWrapper.Wrap(Item);
     }
 }

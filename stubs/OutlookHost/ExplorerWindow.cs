@@ -23,7 +23,6 @@ namespace OutlookHost
         readonly TextBox _errors = new TextBox { Dock = DockStyle.Bottom, Height = 90, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, ForeColor = Color.DarkRed };
         readonly MenuStrip _menu = new MenuStrip();
         readonly ToolStrip _bars = new ToolStrip();
-        readonly ToolStripMenuItem _paneMenu = new ToolStripMenuItem("&Pane");
         readonly ToolStripStatusLabel _status = new ToolStripStatusLabel();
         ADXAddinModule _module;
 
@@ -38,7 +37,6 @@ namespace OutlookHost
             _mails.DoubleClick += (s, e) => OpenSelected();
             _mails.ContextMenuStrip = new ContextMenuStrip();
             _mails.ContextMenuStrip.Items.Add("Open", null, (s, e) => OpenSelected());
-            _mails.ContextMenuStrip.Items.Add("Move to Folder...", null, (s, e) => MoveSelected());
 
             var view = new Panel { Dock = DockStyle.Fill };
             view.Controls.Add(_mails);
@@ -51,11 +49,7 @@ namespace OutlookHost
 
             var file = new ToolStripMenuItem("&File");
             file.DropDownItems.Add("E&xit", null, (s, e) => Close());
-            var folder = new ToolStripMenuItem("F&older");
-            folder.DropDownItems.Add("&New Folder...", null, (s, e) => NewFolder());
             _menu.Items.Add(file);
-            _menu.Items.Add(folder);
-            _menu.Items.Add(_paneMenu);
             Controls.Add(split);
             Controls.Add(_errors);
             Controls.Add(_bars);
@@ -65,6 +59,7 @@ namespace OutlookHost
 
             _folders.AfterSelect += (s, e) => { if (e.Node?.Tag is FolderClass f && f != _app.Explorer.CurrentFolder) _app.Explorer.CurrentFolder = f; };
             _app.Explorer.FolderSwitch += ShowCurrentFolder;
+            _app.InspectorActivated += inspector => ShowCurrentFolder();
             _app.Explorer.PaneHost = _pane;
             _app.FolderPicker = () => FolderPicker.Pick(this, _app.Root);
             ADXAddinModule.ErrorHandler = Report;
@@ -81,7 +76,7 @@ namespace OutlookHost
                 _module = (ADXAddinModule)Activator.CreateInstance(type);
             }
             catch (Exception ex) { Report(ex); return; }
-            _module.OnConnection(_app);
+            _module.OnConnection(ComWrapper.Wrap(_app));
             BuildCommandBars();
             _module.OnStartupComplete();
             FillFolders();
@@ -104,13 +99,8 @@ namespace OutlookHost
                     var item = new ToolStripMenuItem(caption);
                     foreach (var button in popup.Controls.OfType<ADXCommandBarButton>().Where(b => b.Visible))
                         item.DropDownItems.Add(button.Caption, button.GetImage(), (s, e) => button.DoClick());
-                    _menu.Items.Insert(_menu.Items.Count - 1, item);
+                    _menu.Items.Add(item);
                 }
-            // Where the add-in's own hand-over stops (Marshal.ReleaseComObject throws on stand-in objects),
-            // show a forms-manager item's form in the current folder's pane as Add-in Express would.
-            foreach (var manager in _module.ComponentsOf<ADXOlFormsManager>())
-                foreach (var item in manager.Items)
-                    _paneMenu.DropDownItems.Add("Show " + item.FormClassName.Split('.').Last(), null, (s, e) => manager.ShowForm(item, _app.Explorer));
         }
 
         void FillFolders()
@@ -123,7 +113,7 @@ namespace OutlookHost
             SelectNode(_folders.Nodes);
         }
 
-        static TreeNode FolderNode(FolderClass folder)
+        internal static TreeNode FolderNode(FolderClass folder)
         {
             var node = new TreeNode(folder.Name) { Tag = folder };
             foreach (var sub in folder.SubFolders) node.Nodes.Add(FolderNode(sub));
@@ -158,24 +148,6 @@ namespace OutlookHost
             if (Selected == null) return;
             var inspector = _app.OpenInspector(Selected);
             new InspectorWindow(_app, inspector, _module).Show(this);
-        }
-
-        void MoveSelected()
-        {
-            var mail = Selected;
-            var target = mail == null ? null : _app.PickFolder();
-            if (target == null) return;
-            mail.Move(target);
-            ShowCurrentFolder();
-        }
-
-        void NewFolder()
-        {
-            var name = FolderPicker.Prompt(this, "New Folder", "Name of the new folder under " + _app.Explorer.CurrentFolder.Name + ":");
-            if (string.IsNullOrEmpty(name)) return;
-            try { ((FolderClass)_app.Explorer.CurrentFolder).AddFolder(name); }
-            catch (Exception ex) { MessageBox.Show(this, ex.Message, "Outlook"); }
-            FillFolders();
         }
 
         /// <summary>An exception from an add-in handler: listed in the window and written to stderr.</summary>

@@ -26,18 +26,22 @@ namespace OutlookHost
             var mail = inspector.Item;
             Text = mail.Subject + " - Message (stand-in)";
             Size = new Size(700, 480);
-            var header = new Label
-            {
-                Dock = DockStyle.Top, Height = 80, Padding = new Padding(6),
-                Text = $"From: {mail.SenderName}\nTo: {mail.To}\nSubject: {mail.Subject}\nReceived: {mail.ReceivedTime:g}    Folder: {mail.ParentFolder?.FullFolderPath}"
-            };
+            var header = new Label { Dock = DockStyle.Top, Height = 80, Padding = new Padding(6) };
+            void ShowHeader() => header.Text = $"From: {mail.SenderName}\nTo: {mail.To}\nSubject: {mail.Subject}\nReceived: {mail.ReceivedTime:g}    Folder: {mail.ParentFolder?.FullFolderPath}";
+            ShowHeader();
             var body = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, Text = Regex.Replace(mail.HTMLBody ?? "", "<[^>]+>", " ").Trim() };
             Controls.Add(body);
             Controls.Add(header);
             Controls.Add(_bars);
             Controls.Add(_ribbon);
+            var menu = new MenuStrip();
+            menu.Items.Add("&Move to Folder...", null, (s, e) => MoveTo(_app.PickFolder()));
+            Controls.Add(menu);
             BuildBars();
-            Activated += (s, e) => { if (_app.CurrentInspector != _inspector) { _app.ActivateInspector(_inspector); BuildBars(); } };
+            // Outlook raises the inspector's Activate each time its window comes to the front.
+            void Reactivate() { _app.ActivateInspector(_inspector); BuildBars(); ShowHeader(); }
+            Activated += (s, e) => Reactivate();
+            void MoveTo(MAPIFolder folder) { if (folder != null) { mail.Move(folder); Reactivate(); } }
             FormClosed += (s, e) => _app.CloseInspector(_inspector);
         }
 
@@ -64,7 +68,7 @@ namespace OutlookHost
         }
     }
 
-    /// <summary>Outlook's "Select Folder" dialog and a one-line prompt.</summary>
+    /// <summary>Outlook's "Select Folder" dialog.</summary>
     static class FolderPicker
     {
         public static MAPIFolder Pick(IWin32Window owner, FolderClass root)
@@ -72,45 +76,21 @@ namespace OutlookHost
             using (var form = new Form { Text = "Select Folder", Size = new Size(320, 400), StartPosition = FormStartPosition.CenterParent })
             {
                 var tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
-                tree.Nodes.Add(Node(root));
+                tree.Nodes.Add(ExplorerWindow.FolderNode(root));
                 tree.ExpandAll();
                 MAPIFolder picked = null;
                 tree.AfterSelect += (s, e) => picked = e.Node?.Tag as MAPIFolder;
-                AddButtons(form, tree);
+                var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
+                var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
+                var buttons = new Panel { Dock = DockStyle.Bottom, Height = 30 };
+                buttons.Controls.Add(ok);
+                buttons.Controls.Add(cancel);
+                form.Controls.Add(tree);
+                form.Controls.Add(buttons);
+                form.AcceptButton = ok;
+                form.CancelButton = cancel;
                 return form.ShowDialog(owner) == DialogResult.OK ? picked : null;
             }
-        }
-
-        public static string Prompt(IWin32Window owner, string title, string text)
-        {
-            using (var form = new Form { Text = title, Size = new Size(380, 140), StartPosition = FormStartPosition.CenterParent })
-            {
-                var box = new TextBox { Dock = DockStyle.Top };
-                form.Controls.Add(box);
-                form.Controls.Add(new Label { Text = text, Dock = DockStyle.Top });
-                AddButtons(form, null);
-                return form.ShowDialog(owner) == DialogResult.OK ? box.Text.Trim() : null;
-            }
-        }
-
-        static void AddButtons(Form form, Control main)
-        {
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
-            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 30 };
-            buttons.Controls.Add(ok);
-            buttons.Controls.Add(cancel);
-            if (main != null) form.Controls.Add(main);
-            form.Controls.Add(buttons);
-            form.AcceptButton = ok;
-            form.CancelButton = cancel;
-        }
-
-        static TreeNode Node(FolderClass folder)
-        {
-            var node = new TreeNode(folder.Name) { Tag = folder };
-            foreach (var sub in folder.SubFolders) node.Nodes.Add(Node(sub));
-            return node;
         }
     }
 }

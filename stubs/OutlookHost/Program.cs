@@ -29,8 +29,12 @@ namespace OutlookHost
                 var setup = new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(addin), ConfigurationFile = addin + ".config" };
                 var domain = AppDomain.CreateDomain("Add-in", null, setup);
                 try { return domain.ExecuteAssembly(exe, new[] { addin }); }
-                finally { AppDomain.Unload(domain); try { Directory.Delete(run, true); } catch (IOException) { } }
+                // The domain is not unloaded: Mono's unload breaks on COM wrappers still alive in it, and the process ends here.
+                finally { try { Directory.Delete(run, true); } catch (IOException) { } }
             }
+            // Mono's COM wrappers post their last release to the synchronization context they were made on;
+            // a WinForms one is gone by the time the add-in's domain unloads.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             Application.EnableVisualStyles();
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             var app = new ApplicationClass("Mailbox");

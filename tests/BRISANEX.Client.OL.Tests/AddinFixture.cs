@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using AddinExpress.MSO;
 using ApiServer;
@@ -29,6 +30,10 @@ namespace BRISANEX.Client.OL.Tests
 
         readonly string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 
+        // Mono's COM wrappers post their last release to the synchronization context they were made on;
+        // a WinForms one is gone by the time the test domain unloads.
+        static AddinFixture() { WindowsFormsSynchronizationContext.AutoInstall = false; }
+
         public AddinFixture()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
@@ -47,7 +52,7 @@ namespace BRISANEX.Client.OL.Tests
             Explorer.Show();
             ADXAddinModule.ErrorHandler = Errors.Add;
             Module = new AddinModule();
-            Module.OnConnection(App);
+            Module.OnConnection(ComWrapper.Wrap(App));
             Module.OnStartupComplete();
         }
 
@@ -57,6 +62,9 @@ namespace BRISANEX.Client.OL.Tests
         {
             Server.Dispose();
             Explorer.Dispose();
+            Marshal.FinalReleaseComObject(Module.HostApplication);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
             try { Directory.Delete(Home, true); } catch (IOException) { }
         }
@@ -69,15 +77,6 @@ namespace BRISANEX.Client.OL.Tests
             try { return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(o, args); }
             catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
-
-        // Marshal.ReleaseComObject refuses every managed stand-in object (no COM here).
-        public static void AssertNotComObject(Exception e)
-        {
-            Assert.IsType<ArgumentException>(e);
-            Assert.Contains("Com object", e.Message);
-        }
-
-        public static void AssertStopsAtComRelease(Action a) => AssertNotComObject(Record.Exception(a));
 
         public string CredentialsFile => Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "BRISANEX.Client.OL.cfg");
 
@@ -92,11 +91,11 @@ namespace BRISANEX.Client.OL.Tests
             return form;
         }
 
-        // Logs in through the login form; the last step (showing the search form) stops at the COM release.
+        // Logs in through the login form.
         public void Login(string user, string password)
         {
             using (var form = LoginForm(Url, user, password))
-                AssertStopsAtComRelease(() => Call(form, "btnLogin_Click", form, EventArgs.Empty));
+                Call(form, "btnLogin_Click", form, EventArgs.Empty);
             Assert.Equal(user, Module.User);
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.Caching;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using AddinExpress.MSO;
 using AddinExpress.OL;
@@ -18,6 +19,14 @@ namespace BRISANEX.Client.OL.Tests
         readonly AddinFixture f;
         public AddinJobTests(AddinFixture f) { this.f = f; }
 
+        ADXOlFormsCollectionItem Item(string form) =>
+            Get<ADXOlFormsManager>(f.Module, "BRISANEXOlFormsManager").Items.Single(i => i.FormClassName == "BRISANEX.Client.OL." + form);
+
+        FolderClass SearchFolder => f.App.Root.Sub("BRISANEX Search");
+
+        // The button the forms manager puts in a docked form's header.
+        static void ClosePane(Form form) => form.Parent.Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<Button>()).Single().PerformClick();
+
         [Fact]
         public void Start_CaptionsComeFromApplicationName_AndTheSearchFolderIsMade()
         {
@@ -27,34 +36,41 @@ namespace BRISANEX.Client.OL.Tests
             Assert.Equal("Search on BRISANEX", Get<ADXOlExplorerCommandBar>(f.Module, "BRISANEXCommandBarOL").CommandBarName);
             Assert.Equal("Save mail", Get<ADXRibbonButton>(f.Module, "BRISANEXSaveMessageRButton").Caption);
             Assert.Equal("BRISANEX", Get<ADXRibbonTab>(f.Module, "BRISANEXRibbonTabSaveMessage").Caption);
-            // InitForms stops in GetRootFolder, which releases the Inbox as a COM object.
-            Assert.Contains(f.Errors, e => e is ArgumentException && e.Message.Contains("Com object"));
+            Assert.NotNull(SearchFolder);
+            Assert.Equal(@"\\Mailbox\BRISANEX Search", Item("BRISANEXLogin").FolderName);
+            Assert.Equal(@"\\Mailbox\BRISANEX Search", Item("BRISANEXSearch").FolderName);
 
-            var root = f.App.Root.AddFolder("Store " + Guid.NewGuid().ToString("N"));
-            AssertStopsAtComRelease(() => Call(f.Module, "CheckAndSetUpFolder", root, "BRISANEX Search"));
-            var made = root.Sub("BRISANEX Search");
-            Assert.NotNull(made);
-            AssertStopsAtComRelease(() => Call(f.Module, "CheckAndSetUpFolder", root, "brisanex search"));
-            Assert.Single(root.SubFolders);
-            Assert.True(made.IsFavorite);
+            // Found again whatever its case, not made twice, and added to the favourites.
+            var found = Call(f.Module, "CheckAndSetUpFolder", ComWrapper.Wrap<MAPIFolder>(f.App.Root), "brisanex search");
+            Assert.Same(SearchFolder, ComWrapper.Unwrap(found));
+            Assert.Single(f.App.Root.SubFolders, s => s.Name == "BRISANEX Search");
+            Assert.True(SearchFolder.IsFavorite);
         }
 
         [Fact]
-        public void SearchButton_StopsAtComRelease_AndTheFolderShowsTheLoginForm()
+        public void OutlookObjectsReachTheAddinAsComObjects()
         {
-            AssertStopsAtComRelease(() => Call(f.Module, "ASXCBBSearch_Click", (object)null));
-            AssertStopsAtComRelease(() => Call(f.Module, "BRISANEXMainMenuSearchButton_Click", (object)null));
+            var explorer = f.Module.OutlookApp.ActiveExplorer();
+            Assert.True(Marshal.IsComObject(f.Module.HostApplication) && Marshal.IsComObject(explorer));
+            var folder = explorer.CurrentFolder;
+            Assert.Equal(f.App.Explorer.CurrentFolder.FullFolderPath, folder.FullFolderPath);
+            Marshal.ReleaseComObject(folder);
+            Marshal.ReleaseComObject(explorer);
+            Assert.Equal(f.App.Explorer.CurrentFolder.FullFolderPath, f.Module.OutlookApp.ActiveExplorer().CurrentFolder.FullFolderPath);
+        }
 
-            var folder = f.App.Root.Sub("BRISANEX Search") ?? f.App.Root.AddFolder("BRISANEX Search");
-            var manager = Get<ADXOlFormsManager>(f.Module, "BRISANEXOlFormsManager");
-            foreach (var item in manager.Items) item.FolderName = folder.FullFolderPath;
-            var login = manager.Items.First(i => i.FormClassName == "BRISANEX.Client.OL.BRISANEXLogin");
-            login.Enabled = true;
-            f.App.Explorer.CurrentFolder = folder;
-            Call(f.Module, "ShowForm", manager.Items.IndexOf(login));
-            Assert.IsType<BRISANEXLogin>(login.GetForm(f.App.Explorer));
+        [Fact]
+        public void SearchButtons_SelectTheFolder_AndShowTheLoginForm()
+        {
+            f.Module.InitANDShowBRISANEXForms(false);
+            foreach (var button in new[] { "ASXCBBSearch", "BRISANEXMainMenuSearchButton" })
+            {
+                f.App.Explorer.CurrentFolder = f.App.Root;
+                Get<ADXCommandBarButton>(f.Module, button).DoClick();
+                Assert.Same(SearchFolder, f.App.Explorer.CurrentFolder);
+                Assert.IsType<BRISANEXLogin>(Item("BRISANEXLogin").GetForm(f.App.Explorer));
+            }
             Assert.True(f.App.Explorer.IsPaneVisible(OlPane.olPreview));
-            f.App.Explorer.CurrentFolder = f.App.Root;
         }
 
         [Fact]
@@ -107,36 +123,48 @@ namespace BRISANEX.Client.OL.Tests
         }
 
         [Fact]
-        public void Logout_ClosingEitherPaneClearsTheSession()
+        public void LoginDocksTheSearchForm_ClosingItLogsOut_ClosingTheLoginSelectsTheRoot()
         {
-            f.Login("anna", "Archive#2024");
-            using (var login = new BRISANEXLogin())
-            {
-                MemoryCache.Default.Set("API_USER_SESSION_KEY", "session", DateTimeOffset.MaxValue);
-                AssertStopsAtComRelease(() => Call(login, "BRISANEXLogin_ADXCloseButtonClick", login, new ADXOlForm.ADXCloseButtonClickEventArgs()));
-                Assert.False(MemoryCache.Default.Contains("API_USER_SESSION_KEY"));
-            }
-            using (var search = new BRISANEXSearch())
-            {
-                MemoryCache.Default.Set("API_USER_SESSION_KEY", "session", DateTimeOffset.MaxValue);
-                AssertStopsAtComRelease(() => Call(search, "BRISANEXSearch_ADXCloseButtonClick", search, new ADXOlForm.ADXCloseButtonClickEventArgs()));
-                Assert.False(MemoryCache.Default.Contains("API_USER_SESSION_KEY"));
-            }
+            f.Module.InitANDShowBRISANEXForms(false);
+            f.App.Explorer.CurrentFolder = SearchFolder;
+            var login = Assert.IsType<BRISANEXLogin>(Item("BRISANEXLogin").GetForm(f.App.Explorer));
+            Get<ComboBox>(login, "cboEndPoint").Text = f.Url;
+            Get<ComboBox>(login, "cboUsername").Text = "anna";
+            Get<TextBox>(login, "txtPassword").Text = "Archive#2024";
+            Call(login, "btnLogin_Click", login, EventArgs.Empty);
+            var search = Assert.IsType<BRISANEXSearch>(Item("BRISANEXSearch").GetForm(f.App.Explorer));
+            Assert.Null(Item("BRISANEXLogin").GetForm(f.App.Explorer));
+
+            MemoryCache.Default.Set("API_USER_SESSION_KEY", "session", DateTimeOffset.MaxValue);
+            ClosePane(search);
+            Assert.False(MemoryCache.Default.Contains("API_USER_SESSION_KEY"));
+            Assert.Same(login, Item("BRISANEXLogin").GetForm(f.App.Explorer));
+            Assert.Null(Item("BRISANEXSearch").GetForm(f.App.Explorer));
+
+            MemoryCache.Default.Set("API_USER_SESSION_KEY", "session", DateTimeOffset.MaxValue);
+            ClosePane(login);
+            Assert.False(MemoryCache.Default.Contains("API_USER_SESSION_KEY"));
+            Assert.Same(f.App.Root, f.App.Explorer.CurrentFolder);
         }
 
         [Fact]
-        public void SaveMail_ControlsShowOnlyInTheSearchFolder_AndSavingStopsAtComRelease()
+        public void SaveMail_ShownOnlyInTheSearchFolder_MovesTheMailToThePickedFolder()
         {
-            var folder = f.App.Root.Sub("BRISANEX Search") ?? f.App.Root.AddFolder("BRISANEX Search");
             var bar = Get<ADXOlInspectorCommandBar>(f.Module, "BRISANEXOlInspSaveMessage2003");
             var tab = Get<ADXRibbonTab>(f.Module, "BRISANEXRibbonTabSaveMessage");
-            var found = folder.AddMail(new MailItemClass { Subject = "found", To = "a@example.com" });
+            var save = Get<ADXCommandBarButton>(f.Module, "BRISANEXSaveMessageButton");
+            var found = SearchFolder.AddMail(new MailItemClass { Subject = "found", To = "a@example.com", HTMLBody = "<p>found</p>" });
             var inspector = f.App.OpenInspector(found);
             Assert.True(bar.Visible && tab.Visible);
-            AssertStopsAtComRelease(() => Call(f.Module, "BRISANEXSaveMessageButton_Click", (object)null));
+            f.App.FolderPicker = () => null;
+            save.DoClick();
+            Assert.Same(SearchFolder, found.ParentFolder);
+            var drafts = f.App.GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
+            f.App.FolderPicker = () => drafts;
+            save.DoClick();
+            Assert.Same(drafts, found.ParentFolder);
             f.App.CloseInspector(inspector);
-            var inbox = (FolderClass)f.App.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
-            f.App.CloseInspector(f.App.OpenInspector(inbox.AddMail(new MailItemClass { Subject = "inbox" })));
+            f.App.CloseInspector(f.App.OpenInspector(f.App.GetDefaultFolder(OlDefaultFolders.olFolderInbox).AddMail(new MailItemClass { Subject = "inbox" })));
             Assert.False(bar.Visible || tab.Visible);
         }
 
