@@ -136,21 +136,20 @@ namespace AddinExpress.OL
             else foreach (var form in _instances.Where(f => f.ExplorerObj == ex).ToArray()) Hide(form);
         }
 
-        internal ADXOlForm Show(Outlook.ExplorerClass explorer)
+        void Show(Outlook.ExplorerClass explorer)
         {
-            if (explorer?.PaneHost == null) return null;
+            if (explorer?.PaneHost == null) return;
             var form = _instances.FirstOrDefault(f => f.ExplorerObj == explorer);
             if (form == null)
             {
                 form = CreateForm();
-                if (form == null) return null;
+                if (form == null) return;
                 form.ExplorerObj = explorer;
                 _instances.Add(form);
             }
             if (form.Parent == null) Dock(form, explorer.PaneHost);
             form.Show();
             form.Reveal();
-            return form;
         }
 
         ADXOlForm CreateForm()
