@@ -128,7 +128,13 @@ namespace telnorix.Base
             GetWeeksRangeFilter(year, month, out firstWeek, out lastWeek);
             
             if (firstWeek > lastWeek)
-                firstWeek = 1;
+            {
+                // the month's first days lie in the last week of the year before, or its last days in week 1 of the next year //
+                if (month == 12)
+                    lastWeek = WeeksInYear(year);
+                else
+                    firstWeek = 1;
+            }
                 
             for (int week = firstWeek; week <= lastWeek; week++)
             {

@@ -15,11 +15,15 @@ namespace telnorix.Base
         }
 
         /// <summary>
-        /// Week of the year by the rules of CalendarHelper.WeeksInYear (first four-day week, Monday)
+        /// ISO 8601 week of the year, by the rules of CalendarHelper.WeeksInYear (first four-day week, Monday)
         /// </summary>
         public static int WeekNumber(this DateTime date)
         {
             GregorianCalendar cal = new GregorianCalendar(GregorianCalendarTypes.Localized);
+            // Monday to Wednesday share their ISO week with the Thursday after them
+            DayOfWeek day = cal.GetDayOfWeek(date);
+            if (day >= DayOfWeek.Monday && day <= DayOfWeek.Wednesday)
+                date = date.AddDays(3);
             return cal.GetWeekOfYear(date, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
         }
     }

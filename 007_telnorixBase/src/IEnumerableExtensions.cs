@@ -20,7 +20,7 @@ namespace telnorix.Base
                                 object y = isSortDirectionAscending ? propInfo.GetValue(b, null) : propInfo.GetValue(a, null);
                                 
                                 if (!(x is IComparable))
-                                    return 0;
+                                    return y is IComparable ? -1 : 0;
 
                                 return ((IComparable)x).CompareTo(y);
                             });

@@ -95,6 +95,8 @@ namespace telnorix.Base.Tests
             Assert.Equal(new[] { "2010/09", "2010/13" }, new[] { firstFilter, lastFilter });
             Assert.Equal(53, CalendarHelper.WeeksInYear(2009));
             Assert.Equal(52, CalendarHelper.WeeksInYear(2010));
+            // 31 Dec 2019 lies in week 1 of 2020: the list ends at the year's last week
+            Assert.Equal("'48/2019','49/2019','50/2019','51/2019','52/2019'", CalendarHelper.GetWeeksRangeFilter(2019, 12));
         }
 
         [Fact]
@@ -122,6 +124,9 @@ namespace telnorix.Base.Tests
             Assert.Equal(new[] { 1, 2, 3 }, rows.SortList("Number", ListSortDirection.Ascending).Select(r => r.Number));
             Assert.Equal(new[] { 3, 2, 1 }, rows.SortList("Number", ListSortDirection.Descending).Select(r => r.Number));
             Assert.Equal(rows.Length, rows.SortList("Tag", ListSortDirection.Ascending).Count);
+            var tagged = new[] { "c", null, "a", null, "b", "d", null }.Select((t, i) => new Row { Number = i, Tag = t }).ToList();
+            Assert.Equal(new object[] { null, null, null, "a", "b", "c", "d" }, tagged.SortList("Tag", ListSortDirection.Ascending).Select(r => r.Tag));
+            Assert.Equal(new object[] { "d", "c", "b", "a", null, null, null }, tagged.SortList("Tag", ListSortDirection.Descending).Select(r => r.Tag));
             Assert.Equal(new[] { 1, 2, 3 }, rows.AsQueryable().OrderBy(ListSortDirection.Ascending, "Number").Select(r => r.Number));
             Assert.Equal(new[] { 3, 2, 1 }, rows.AsQueryable().OrderBy(ListSortDirection.Descending, "Number").Select(r => r.Number));
         }
