@@ -118,7 +118,11 @@ namespace telnorix.Application.MenuBase.Tests
             Assert.True(open.PropertyExists("Icon"));
             Assert.Equal("Datei", menu[0].Name);
             Assert.Equal("Quick open", menu[2].Name);
-            Assert.Same(menu[2].CustomData, controller.GetMenuEntryDefinitionByID("MNU_Open").CustomData);
+            Assert.Equal("Open", open.Name);
+            Assert.Equal("Open", controller.GetMenuEntryDefinitionByID("MNU_Open").Name);
+            open.ChildMenus.Add(menu[3]);
+            ((AppMenuEntryDefinitionXml)open).ChildMenus = open.ChildMenus;
+            Assert.Same(menu[3], Assert.Single(open.ChildMenus));
         }
 
         [Fact]

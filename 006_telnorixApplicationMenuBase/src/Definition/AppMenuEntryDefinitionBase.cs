@@ -216,7 +216,7 @@ namespace telnorix.Application.MenuBase.Definition
             }
             set
             {
-                if (m_childMenus != null)
+                if (m_childMenus != null && m_childMenus != value)
                 {
                     m_childMenus.Clear();
                     m_childMenus = null;
