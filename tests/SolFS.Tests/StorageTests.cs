@@ -193,6 +193,21 @@ namespace SolFS.Tests
         }
 
         [Fact]
+        public void ExtractFileNameOfBareRootAndNestedPaths()
+        {
+            Assert.Equal("a.txt", st.ExtractFileName("a.txt"));
+            Assert.Equal("a.txt", st.ExtractFileName("\\a.txt"));
+            Assert.Equal("b.txt", st.ExtractFileName("\\a\\b.txt"));
+        }
+
+        [Fact]
+        public void MaxTransactionSizeSetBeforeOpenIsKept()
+        {
+            using (var storage = new SolFSStorage { MaxTransactionSize = 4096 })
+                Assert.Equal(4096, storage.MaxTransactionSize);
+        }
+
+        [Fact]
         public void TagsAreSetReadAndDeletedByIdAndByName()
         {
             WriteFile("\\f", "x");

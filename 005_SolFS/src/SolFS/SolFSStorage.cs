@@ -637,9 +637,9 @@ namespace SolFS
         public string ExtractFileName(string fileName)
         {
             int pos = LastPathSeparator(fileName);
-            if (pos != -1 && pos != 0)
+            if (pos != -1)
                 return fileName.Substring(pos + 1, fileName.Length - pos - 1);
-            return string.Empty;
+            return fileName ?? string.Empty;
         }
 
         unsafe public void AddTagName(int tagID, SolFSTagValueType tagValueType, string tagName)
@@ -876,7 +876,7 @@ namespace SolFS
         {
             get
             {
-                uint retValue = 0;
+                uint retValue = (uint)m_MaxTransactionSize;
                 if (m_Active)
                 {
                     void* st = m_Storage;

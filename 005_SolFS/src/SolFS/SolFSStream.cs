@@ -71,9 +71,10 @@ namespace SolFS
 			if (!m_Closed)
 			{
 				SolFSStorage storage = m_Storage;
+				int res = 0;
 				if (storage != null && !storage.Closed && storage.Active)
 				{
-					StorageCheck(StorageCloseFile(m_Stream));
+					res = StorageCloseFile(m_Stream);
 				}
 				m_Storage = null;
 				m_Stream = null;
@@ -84,6 +85,7 @@ namespace SolFS
 					m_Buffer = null;
 				}
 				m_Closed = true;
+				StorageCheck(res);
 			}
 		}
 
