@@ -142,7 +142,7 @@ namespace BRISANEX.API.Base
 				if (!string.IsNullOrEmpty(reqIdentifier))
 				{
 					//RequestIdentifier is a must for API Server v4
-					stringToSign = string.Join(stringToSign, reqIdentifier);
+					stringToSign = string.Join("\n", stringToSign, reqIdentifier);
 				}
 
 				var md5HashedPassword = MD5Helper.CreateMD5Hash(password.ToUpper());

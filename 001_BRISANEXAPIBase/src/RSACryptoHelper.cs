@@ -70,9 +70,11 @@ namespace BRISANEX.API.Base
             try
             {
                 string keyXml = "<RSAKeyValue>" + publicKey + "</RSAKeyValue>";
-                RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
-                rsa.FromXmlString(keyXml);
-                return rsa.Encrypt(DataToEncrypt, DoOAEPPadding);
+                using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
+                {
+                    rsa.FromXmlString(keyXml);
+                    return rsa.Encrypt(DataToEncrypt, DoOAEPPadding);
+                }
             }
             catch
             {

@@ -269,8 +269,11 @@ namespace BRISANEX.API.Client
             {
                 if (serverVersion != 1)
                 {
-                    if (response.Content.Headers.ContentType.MediaType != mediaType)
+                    if (response.Content.Headers.ContentType?.MediaType != mediaType)
+                    {
+                        errorMsg = string.Format("Unexpected content type ({0})", response.Content.Headers.ContentType);
                         returnValue = null;
+                    }
                     else
                         returnValue = response.Content.ReadAsStreamAsync();
                 }

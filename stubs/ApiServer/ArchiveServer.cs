@@ -173,7 +173,7 @@ namespace ApiServer
             string uri = req.Url.AbsolutePath.ToLower().Replace("%7c", "|");
             string stringToSign = string.Join("\n", req.HttpMethod, req.Headers["Timestamp"], uri, body);
             string reqIdentifier = req.Headers["RequestIdentifier"];
-            if (!string.IsNullOrEmpty(reqIdentifier)) stringToSign = string.Join(stringToSign, reqIdentifier);
+            if (!string.IsNullOrEmpty(reqIdentifier)) stringToSign = string.Join("\n", stringToSign, reqIdentifier);
             string signature = ASXAPIHelper.ComputeHash(MD5Helper.CreateMD5Hash(password.ToUpper()), stringToSign);
             return signature == parts[1] ? user : null;
         }

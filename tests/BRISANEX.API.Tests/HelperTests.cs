@@ -41,6 +41,20 @@ namespace BRISANEX.API.Tests
         }
 
         [Fact]
+        public void InitRequest_V4SignatureCoversRequestAndIdentifier()
+        {
+            string publicKey;
+            RSACryptoHelper.RSAPersistKeyInCSP("BRISANEXApiTests", out publicKey);
+            var request = new HttpRequestMessage(HttpMethod.Get, "http://host/Api/Logins");
+            APIBase.InitRequest(request, new HttpClient(), "anna", "pw", publicKey, "1", 4);
+            string date = ASXAPIHelper.GetHttpRequestHeader(request.Headers, "Timestamp");
+            string id = ASXAPIHelper.GetHttpRequestHeader(request.Headers, "RequestIdentifier");
+            string expected = ASXAPIHelper.ComputeHash(MD5Helper.CreateMD5Hash("PW"), "GET\n" + date + "\n/api/logins\n\n" + id);
+            Assert.Equal(expected, ASXAPIHelper.GetHttpRequestHeader(request.Headers, "Authentication").Split(':')[1]);
+            RSACryptoHelper.RSADeleteKeyInCSP("BRISANEXApiTests");
+        }
+
+        [Fact]
         public void AbsolutePath_JoinsServerUrlAndApiPath()
         {
             Assert.Equal("http://host:8080/archive/api/logins", APIBase.AbsolutePath("\\api\\logins", "http://host:8080/archive/"));
