@@ -230,7 +230,11 @@ namespace telnorix.Application.MenuBase.Controllers
 
                         menuDefition = this._menuDefList[menuDefition.Reference];
                         if (menuDefition.Name != name)
+                        {
+                            // rename a copy, so that other places of the referenced item keep their name //
+                            menuDefition = new AppMenuEntryDefinitionXml((XmlElement)((XmlElement)menuDefition.CustomData).CloneNode(true), UseTranslationHelper);
                             menuDefition.SetName(name);
+                        }
                     }
                 }
 
