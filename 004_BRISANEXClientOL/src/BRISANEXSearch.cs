@@ -728,8 +728,11 @@ namespace BRISANEX.Client.OL
 
         private void BRISANEXSearch_Activated(object sender, EventArgs e)
         {
-            messageBindingSource.DataSource = new SortableBindingList<MessageBindingSource>();
-            pnlResult.Visible = (dgvResult.Rows.Count>0);
+            if (messageBindingSource.Count == 0)
+            {
+                messageBindingSource.DataSource = new SortableBindingList<MessageBindingSource>();
+                pnlResult.Visible = (dgvResult.Rows.Count>0);
+            }
         }
 
         private void btnOpenMail_Click(object sender, EventArgs e)

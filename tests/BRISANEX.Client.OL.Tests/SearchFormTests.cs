@@ -51,6 +51,10 @@ namespace BRISANEX.Client.OL.Tests
             Assert.All(Rows, r => Assert.Contains("anna.rossi", r.From));
             Assert.Equal($"1 - {Rows.Count} of {Rows.Count}", Paging);
             Assert.False(C<Panel>("pnlNavigationPane").Visible);
+            var found = Rows;
+            Click("BRISANEXSearch_Activated"); // back to the pane: the results stay
+            Assert.True(C<Panel>("pnlResult").Visible);
+            Assert.Equal(found, Rows);
 
             C<CheckBox>("chkWithAttachment").Checked = true;
             C<CheckBox>("chkWithoutAttachment").Checked = false;
