@@ -298,13 +298,17 @@ namespace BRISANEX.Client.OL
             CurrentInstance.SearchId = 0;
             btnSearch.Enabled = false;
             this.Cursor = Cursors.WaitCursor;
-            
-            ValidateSearchData();
+            try
+            {
+                ValidateSearchData();
 
-            DoSearch(1);
-
-            this.Cursor = Cursors.Default;
-            btnSearch.Enabled = true;
+                DoSearch(1);
+            }
+            finally
+            {
+                this.Cursor = Cursors.Default;
+                btnSearch.Enabled = true;
+            }
             #endregion // Data Binding
         }
 
@@ -599,40 +603,46 @@ namespace BRISANEX.Client.OL
                 dgvResult.Enabled = false;
                 this.UseWaitCursor = true;
                 dgvResult.Refresh();
-                string getError = string.Empty;
-                bool errorShow = false;
-                DataGridViewRow dgvRow = dgvResult.SelectedRows[0];
-                int msgId = 0;
-                if (Int32.TryParse(dgvRow.Cells[colMsgId.Name].Value.ToString(), out msgId) && msgId > 0)
+                try
                 {
-                    var fileStreamTask = REST.GetMessageFile(CurrentInstance.APIUrl, CurrentInstance.User, CurrentInstance.Password, CurrentInstance.PublicKey, SVNData.rev.ToString(), msgId, ref getError, CurrentInstance.ServerVersion);
-                    if (fileStreamTask != null)
+                    string getError = string.Empty;
+                    bool errorShow = false;
+                    DataGridViewRow dgvRow = dgvResult.SelectedRows[0];
+                    int msgId = 0;
+                    if (Int32.TryParse(dgvRow.Cells[colMsgId.Name].Value.ToString(), out msgId) && msgId > 0)
                     {
-                        string fileName = string.Format("{0}_{1}.msg", msgId, Guid.NewGuid());
-                        string tempFilePath = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
-                        Directory.CreateDirectory(tempFilePath);
-                        string fileAttach = Path.Combine(tempFilePath, fileName);
-                        using (FileStream fs = File.Create(fileAttach))
+                        var fileStreamTask = REST.GetMessageFile(CurrentInstance.APIUrl, CurrentInstance.User, CurrentInstance.Password, CurrentInstance.PublicKey, SVNData.rev.ToString(), msgId, ref getError, CurrentInstance.ServerVersion);
+                        if (fileStreamTask != null)
                         {
-                            fileStreamTask.Result.CopyTo(fs);
+                            string fileName = string.Format("{0}_{1}.msg", msgId, Guid.NewGuid());
+                            string tempFilePath = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
+                            Directory.CreateDirectory(tempFilePath);
+                            string fileAttach = Path.Combine(tempFilePath, fileName);
+                            using (FileStream fs = File.Create(fileAttach))
+                            {
+                                fileStreamTask.Result.CopyTo(fs);
+                            }
+                            Log.write("BRISANEXSearch", "OpenMail", string.Format("Open file: {0}", fileAttach));
+                            Process.Start(fileAttach);
                         }
-                        Log.write("BRISANEXSearch", "OpenMail", string.Format("Open file: {0}", fileAttach));
-                        Process.Start(fileAttach);
+                        else
+                        {
+                            errorShow = true;
+                        }
                     }
-                    else
+                    if (errorShow && !string.IsNullOrEmpty(getError))
                     {
-                        errorShow = true;
+                        MessageBox.Show(getError);
+                        Log.write("BRISANEXSearch", "OpenMail", string.Format("Error opening file: {0}", getError));
                     }
                 }
-                if (errorShow && !string.IsNullOrEmpty(getError))
+                finally
                 {
-                    MessageBox.Show(getError);
-                    Log.write("BRISANEXSearch", "OpenMail", string.Format("Error opening file: {0}", getError));
+                    this.btnOpenMail.Enabled = true;
+                    dgvResult.Enabled = true;
+                    this.UseWaitCursor = false;
+                    dgvResult.Refresh();
                 }
-                this.btnOpenMail.Enabled = true;
-                dgvResult.Enabled = true;
-                this.UseWaitCursor = false;
-                dgvResult.Refresh();
             }
         }
 
