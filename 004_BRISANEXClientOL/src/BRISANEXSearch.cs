@@ -618,9 +618,10 @@ namespace BRISANEX.Client.OL
                             string tempFilePath = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
                             Directory.CreateDirectory(tempFilePath);
                             string fileAttach = Path.Combine(tempFilePath, fileName);
+                            using (Stream responseStream = fileStreamTask.Result)
                             using (FileStream fs = File.Create(fileAttach))
                             {
-                                fileStreamTask.Result.CopyTo(fs);
+                                responseStream.CopyTo(fs);
                             }
                             Log.write("BRISANEXSearch", "OpenMail", string.Format("Open file: {0}", fileAttach));
                             Process.Start(fileAttach);
