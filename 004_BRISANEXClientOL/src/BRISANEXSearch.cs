@@ -735,6 +735,10 @@ namespace BRISANEX.Client.OL
         private void cboNumMsgsPerPage_SelectedIndexChanged(object sender, EventArgs e)
         {
             TotPages = -1;
+            if (pnlResult.Visible)
+            {
+                DoSearch(1);
+            }
         }
 
         private void BRISANEXSearch_Activated(object sender, EventArgs e)
