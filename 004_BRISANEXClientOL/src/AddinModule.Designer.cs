@@ -640,7 +640,7 @@ namespace BRISANEX.Client.OL
         for (int i = 1; i <= mailsFolder.Items.Count; i++)
         {
           mailMoved = mailsFolder.Items.Item(i) as Outlook.MailItem;
-          if (mailMoved.To == mail.To && //"To" is the name of the email recipient.
+          if (mailMoved != null && mailMoved.To == mail.To && //"To" is the name of the email recipient.
               mailMoved.HTMLBody == mail.HTMLBody && //"HTMLBody" is the Body of the email in the InHTML      format.
               mailMoved.ReceivedTime == mail.ReceivedTime && //"ReceivedTime" is the Time the email was received.
               mailMoved.SenderName == mail.SenderName) //"SenderName" is the name of the email sender.
