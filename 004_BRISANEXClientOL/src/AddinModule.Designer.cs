@@ -633,13 +633,15 @@ namespace BRISANEX.Client.OL
 
     private bool MailAlreadyMoved(Outlook.MailItem mail, Outlook.MAPIFolder mailsFolder)
     {
+      Outlook.Items mailsItems = null;
       Outlook.MailItem mailMoved = null;
       bool res = false;
       try
       {
-        for (int i = 1; i <= mailsFolder.Items.Count; i++)
+        mailsItems = mailsFolder.Items;
+        for (int i = 1; i <= mailsItems.Count; i++)
         {
-          mailMoved = mailsFolder.Items.Item(i) as Outlook.MailItem;
+          mailMoved = mailsItems.Item(i) as Outlook.MailItem;
           if (mailMoved != null && mailMoved.To == mail.To && //"To" is the name of the email recipient.
               mailMoved.HTMLBody == mail.HTMLBody && //"HTMLBody" is the Body of the email in the InHTML      format.
               mailMoved.ReceivedTime == mail.ReceivedTime && //"ReceivedTime" is the Time the email was received.
@@ -647,6 +649,8 @@ namespace BRISANEX.Client.OL
           {
             res = true;
           }
+          if (mailMoved != null) Marshal.ReleaseComObject(mailMoved);
+          mailMoved = null;
         }
       }
       catch (Exception ex)
@@ -656,6 +660,7 @@ namespace BRISANEX.Client.OL
       finally
       {
         if (mailMoved != null) Marshal.ReleaseComObject(mailMoved);
+        if (mailsItems != null) Marshal.ReleaseComObject(mailsItems);
       }
       Log.write("AddinModule", "MailAlreadyMoved", $"Selected mail was aready moved? -> {res}");
       return res;
