@@ -517,6 +517,9 @@ namespace BRISANEX.Client.OL
           ShowForm(loginForm);
         }
       }
+
+      if (rootFolder != null) Marshal.ReleaseComObject(rootFolder);
+      if (activeExplorer != null) Marshal.ReleaseComObject(activeExplorer);
     }
 
     private void ShowForm(int formIndex)
