@@ -710,7 +710,9 @@ namespace BRISANEX.Client.OL
 
     private void adxOutlookEvents_ExplorerFolderSwitch(object sender, object explorer)
     {
-      var selectedFolder = ((Outlook.Explorer)this.OutlookApp.ActiveExplorer()).CurrentFolder;
+      var activeExplorer = (Outlook.Explorer)this.OutlookApp.ActiveExplorer();
+      var selectedFolder = activeExplorer.CurrentFolder;
+      Marshal.ReleaseComObject(activeExplorer);
       if (selectedFolder != null)
       {
         if (string.Equals(selectedFolder.Name, defAppFolderName, StringComparison.InvariantCultureIgnoreCase))
