@@ -517,6 +517,9 @@ namespace BRISANEX.Client.OL
           ShowForm(loginForm);
         }
       }
+
+      if (rootFolder != null) Marshal.ReleaseComObject(rootFolder);
+      if (activeExplorer != null) Marshal.ReleaseComObject(activeExplorer);
     }
 
     private void ShowForm(int formIndex)
@@ -633,20 +636,24 @@ namespace BRISANEX.Client.OL
 
     private bool MailAlreadyMoved(Outlook.MailItem mail, Outlook.MAPIFolder mailsFolder)
     {
+      Outlook.Items mailsItems = null;
       Outlook.MailItem mailMoved = null;
       bool res = false;
       try
       {
-        for (int i = 1; i <= mailsFolder.Items.Count; i++)
+        mailsItems = mailsFolder.Items;
+        for (int i = 1; i <= mailsItems.Count; i++)
         {
-          mailMoved = mailsFolder.Items.Item(i) as Outlook.MailItem;
-          if (mailMoved.To == mail.To && //"To" is the name of the email recipient.
+          mailMoved = mailsItems.Item(i) as Outlook.MailItem;
+          if (mailMoved != null && mailMoved.To == mail.To && //"To" is the name of the email recipient.
               mailMoved.HTMLBody == mail.HTMLBody && //"HTMLBody" is the Body of the email in the InHTML      format.
               mailMoved.ReceivedTime == mail.ReceivedTime && //"ReceivedTime" is the Time the email was received.
               mailMoved.SenderName == mail.SenderName) //"SenderName" is the name of the email sender.
           {
             res = true;
           }
+          if (mailMoved != null) Marshal.ReleaseComObject(mailMoved);
+          mailMoved = null;
         }
       }
       catch (Exception ex)
@@ -656,6 +663,7 @@ namespace BRISANEX.Client.OL
       finally
       {
         if (mailMoved != null) Marshal.ReleaseComObject(mailMoved);
+        if (mailsItems != null) Marshal.ReleaseComObject(mailsItems);
       }
       Log.write("AddinModule", "MailAlreadyMoved", $"Selected mail was aready moved? -> {res}");
       return res;
@@ -702,7 +710,9 @@ namespace BRISANEX.Client.OL
 
     private void adxOutlookEvents_ExplorerFolderSwitch(object sender, object explorer)
     {
-      var selectedFolder = ((Outlook.Explorer)this.OutlookApp.ActiveExplorer()).CurrentFolder;
+      var activeExplorer = (Outlook.Explorer)this.OutlookApp.ActiveExplorer();
+      var selectedFolder = activeExplorer.CurrentFolder;
+      Marshal.ReleaseComObject(activeExplorer);
       if (selectedFolder != null)
       {
         if (string.Equals(selectedFolder.Name, defAppFolderName, StringComparison.InvariantCultureIgnoreCase))
