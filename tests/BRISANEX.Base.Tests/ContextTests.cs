@@ -84,6 +84,21 @@ namespace BRISANEX.Base.Tests
         }
 
         [Fact]
+        public void Dispatcher_HandlerUnregisteringItself_NextSubscriberStillReceives()
+        {
+            WebContext.New();
+            var d = BRISANEXEventHandler.Dispatcher;
+            var once = new Component();
+            int next = 0;
+            GenericEventHandler self = null;
+            self = (s, e) => d.UnregisterSubscriber("Closed", once, self);
+            d.RegisterSubscriber("Closed", once, self);
+            d.RegisterSubscriber("Closed", new Component(), (s, e) => next++);
+            d.DispatchEvents(this, new GenericEventArgs("Closed"));
+            Assert.Equal(1, next);
+        }
+
+        [Fact]
         public void Dispatcher_ChildLoopGuard_SkipsEventsFromTheSubscribersOwnChild()
         {
             WebContext.New();

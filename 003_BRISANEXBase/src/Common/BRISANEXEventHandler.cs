@@ -113,7 +113,7 @@ namespace BRISANEX.Base.Common
             if (m_eventSubscribers.ContainsKey(e.EventType))
             {
 
-                _es = m_eventSubscribers[e.EventType];
+                _es = m_eventSubscribers[e.EventType].ToList();
 
                 if (_es != null)
                 {
