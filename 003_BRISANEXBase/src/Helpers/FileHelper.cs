@@ -65,7 +65,7 @@ namespace BRISANEX.Base.Helpers
         /// <returns>返回文件的所有内容。</returns>
         public static string GetFileContent(string filePath)
         {
-            return System.Text.Encoding.ASCII.GetString(ReadFile(filePath));
+            return System.Text.Encoding.UTF8.GetString(ReadFile(filePath));
         }
 
         /// <summary>
@@ -95,9 +95,17 @@ namespace BRISANEX.Base.Helpers
 
         public static bool FileIsReadable(string filePath)
         {
-            using (var sr = new StreamReader(filePath))
+            try
             {
-                return sr.ReadLine() != null;
+                using (var sr = new StreamReader(filePath))
+                {
+                    sr.ReadLine();
+                    return true;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
     }
