@@ -20,7 +20,10 @@ namespace BRISANEX.Base.Tests
                 Assert.Equal(17, FileHelper.ReadFile(t.File("b.txt")).Length);
                 Assert.True(FileHelper.FileIsReadable(t.File("b.txt")));
                 File.WriteAllText(t.File("empty.txt"), "");
-                Assert.False(FileHelper.FileIsReadable(t.File("empty.txt")));
+                Assert.True(FileHelper.FileIsReadable(t.File("empty.txt")));
+                Assert.False(FileHelper.FileIsReadable(t.Path));
+                FileHelper.FileWriteAllText(t.File("zh.txt"), "邮件存档", out err);
+                Assert.Equal("邮件存档", FileHelper.GetFileContent(t.File("zh.txt")));
             }
         }
 
@@ -79,6 +82,9 @@ namespace BRISANEX.Base.Tests
                 Assert.True(DirPathHelper.CheckAndCreatePath(t.Path, null, null, "archive\\2024", out err));
                 Assert.True(Directory.Exists(Path.Combine(t.Path, "archive", "2024")));
                 Assert.False(File.Exists(Path.Combine(t.Path, "archive", "2024", "test.txt")));
+                // a folder where the test file should go: the folder cannot be written
+                Directory.CreateDirectory(Path.Combine(t.Path, "locked", "test.txt"));
+                Assert.False(DirPathHelper.CheckAndCreatePath(t.Path, null, null, "locked", out err));
 
                 Assert.False(DirPathHelper.CheckAndCreatePath("", null, null, "archive", out err));
                 Assert.Equal("Error: invalid share path", err);

@@ -247,6 +247,8 @@ namespace BRISANEX.Base.Helpers
                     {
                         Directory.CreateDirectory(dir_path);
                         ret_var = FileHelper.FileWriteAllText(_test, "Test", out errMsg);
+                        if (ret_var != 0)
+                            return false;
                     }
                 }
                 catch (Exception ex)
