@@ -38,6 +38,8 @@ namespace BRISANEX.Base.Mail.Tests
                 Assert.Equal(E.DECODE_ERROR, crypt.Decrypt(coded, Encoding.ASCII.GetBytes("archive-key-2"), out back, 7));
                 Assert.Equal(E.DECODE_ERROR, crypt.Decrypt(coded, Key, out back, 8));
                 Assert.Equal(E.NOT_ENCRYPTED, crypt.Decrypt(plain, Key, out back, 7));
+                Assert.Equal(E.ENCODE_ERROR, crypt.Encrypt(plain, Encoding.ASCII.GetBytes("ab"), out coded));
+                Assert.Null(coded);
             }
         }
 
@@ -91,6 +93,8 @@ namespace BRISANEX.Base.Mail.Tests
                 Assert.Equal((byte)CryptHelper.STATUS.COMPRESSED, status);
                 Assert.Equal(E.OK, crypt.Decompress(packed, out back));
                 Assert.Equal(plain, back);
+                Assert.Equal(E.DECODE_ERROR, crypt.Decompress(plain, out back));
+                Assert.Null(back);
             }
         }
     }

@@ -301,6 +301,7 @@ namespace BRISANEX.Base.Helpers
             NOT_ENCRYPTED = 9,
             NOT_INITIALIZED = 10,
             EMPTY_KEY_ARRAY = 11, // key array is empty (zero length)
+            ENCODE_ERROR = 12,
             CANNOT_FIND_DLL = 999
         }
 
@@ -323,7 +324,8 @@ namespace BRISANEX.Base.Helpers
             if (Buffer_Encode == null) { rc = ERRORCODES.CANNOT_LOAD_FUNCTION; goto RetPoint; }
             uint length = 0;
             IntPtr output = IntPtr.Zero;
-            while (Buffer_Encode(
+            int err;
+            while ((err = Buffer_Encode(
                     inputArray,
                     (uint)inputArray.Length,
                     keyArray,
@@ -331,10 +333,16 @@ namespace BRISANEX.Base.Helpers
                     keycode,
                     (byte)encodeinfo,
                     output,
-                    ref length) == (int)CRYPTRETCODES.OUTPUT_BUFFER_TOO_SMALL)
+                    ref length)) == (int)CRYPTRETCODES.OUTPUT_BUFFER_TOO_SMALL)
             {
                 if (output != IntPtr.Zero) Marshal.FreeHGlobal(output);
                 output = Marshal.AllocHGlobal((int)length);
+            }
+
+            if (err != (int)CRYPTRETCODES.OK)
+            {
+                if (output != IntPtr.Zero) Marshal.FreeHGlobal(output);
+                rc = ERRORCODES.ENCODE_ERROR; goto RetPoint;
             }
 
             outputArray = new byte[length];
@@ -762,14 +770,21 @@ namespace BRISANEX.Base.Helpers
 
             uint length = 0;
             IntPtr output = IntPtr.Zero;
-            while (Buffer_Compress(
+            int err;
+            while ((err = Buffer_Compress(
                     inputArray,
                     (uint)inputArray.Length,
                     output,
-                    ref length) == (int)CRYPTRETCODES.OUTPUT_BUFFER_TOO_SMALL)
+                    ref length)) == (int)CRYPTRETCODES.OUTPUT_BUFFER_TOO_SMALL)
             {
                 if (output != IntPtr.Zero) Marshal.FreeHGlobal(output);
                 output = Marshal.AllocHGlobal((int)length);
+            }
+
+            if (err != (int)CRYPTRETCODES.OK)
+            {
+                if (output != IntPtr.Zero) Marshal.FreeHGlobal(output);
+                rc = ERRORCODES.ENCODE_ERROR; goto RetPoint;
             }
 
             outputArray = new byte[length];
@@ -797,14 +812,21 @@ namespace BRISANEX.Base.Helpers
 
             uint length = 0;
             IntPtr output = IntPtr.Zero;
-            while (Buffer_Decompress(
+            int err;
+            while ((err = Buffer_Decompress(
                     inputArray,
                     (uint)inputArray.Length,
                     output,
-                    ref length) == (int)CRYPTRETCODES.OUTPUT_BUFFER_TOO_SMALL)
+                    ref length)) == (int)CRYPTRETCODES.OUTPUT_BUFFER_TOO_SMALL)
             {
                 if (output != IntPtr.Zero) Marshal.FreeHGlobal(output);
                 output = Marshal.AllocHGlobal((int)length);
+            }
+
+            if (err != (int)CRYPTRETCODES.OK)
+            {
+                if (output != IntPtr.Zero) Marshal.FreeHGlobal(output);
+                rc = ERRORCODES.DECODE_ERROR; goto RetPoint;
             }
 
             outputArray = new byte[length];
