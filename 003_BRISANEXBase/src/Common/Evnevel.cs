@@ -9,7 +9,7 @@ namespace BRISANEX.Base.Common
         public static string GetReleaseNotesLink(string product)
         {
             string link;
-            string cultureCode = VWGContext.Current.CurrentUICulture.Name.ToLower();
+            string cultureCode = VWGContext.Current.CurrentUICulture.TwoLetterISOLanguageName.ToLower();
             if (cultureCode == "it")
             {
                 if (product == "ASM")
