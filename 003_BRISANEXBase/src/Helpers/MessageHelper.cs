@@ -331,6 +331,7 @@ namespace BRISANEX.Base.Helpers
                 }
                 else
                 {
+                    i -= currentA;
                     currentA = 0;
                     result = -1;
                 }
@@ -372,6 +373,11 @@ namespace BRISANEX.Base.Helpers
         {
             if (!this._disposed)
             {
+                if (disposing)
+                {
+                    _email.Dispose();
+                    _mailman.Dispose();
+                }
                 this._disposed = true;
             }
         }
@@ -631,6 +637,7 @@ namespace BRISANEX.Base.Helpers
         {
             ERRORCODES e = ERRORCODES.OK;
             string messageFile;
+            _isLoaded = false;
             _path = null;
             _textBody = null;
             _htmlBody = null;
@@ -657,6 +664,7 @@ namespace BRISANEX.Base.Helpers
             if (!success)
             {
                 _Log(_email.LastErrorText);
+                try { if (!messageFile.Equals(path, StringComparison.OrdinalIgnoreCase)) System.IO.File.Delete(messageFile); } catch { }
                 return ERRORCODES.CANNOT_LOAD_CHILKAT;
             }
             _email.Charset = "utf-8";
