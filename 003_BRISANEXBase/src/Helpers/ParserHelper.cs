@@ -277,6 +277,7 @@ namespace BRISANEX.Base.Helpers
                             case BODY_PARSER_CHAR_TYPE.DOUBLEQUOTE:
                                 if (body_parser_char_type(input[i + 1]) == BODY_PARSER_CHAR_TYPE.DOUBLEQUOTE)
                                 {
+                                    output.words_in_string.AddUnique(sb_word.ToString());
                                     sb_exact_string.Append(input_char);
                                     i++;
                                     status = BODY_PARSER_STATUS.INIT_STRING;
