@@ -53,7 +53,7 @@ namespace BRISANEX.Base.Tests
         }
 
         [Fact]
-        public void PrettySize_PicksTheLargestUnitAboveOne()
+        public void PrettySize_PicksTheLargestUnitOfAtLeastOne()
         {
             Assert.Equal("3 TB", (3L << 40).ToPrettySize());
             Assert.Equal("5 MB", (5L * 1024 * 1024).ToPrettySize());

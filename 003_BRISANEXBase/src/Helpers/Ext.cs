@@ -47,10 +47,10 @@ namespace BRISANEX.Base.Helpers
             var mb = Math.Round(value / OneMb, decimalPlaces);
             var kb = Math.Round(value / OneKb, decimalPlaces);
 
-            var size = tb > 1 ? string.Format("{0} TB", tb) :
-                        gb > 1 ? string.Format("{0} GB", gb) :
-                        mb > 1 ? string.Format("{0} MB", mb) :
-                        kb > 1 ? string.Format("{0} KB", kb) :
+            var size = tb >= 1 ? string.Format("{0} TB", tb) :
+                        gb >= 1 ? string.Format("{0} GB", gb) :
+                        mb >= 1 ? string.Format("{0} MB", mb) :
+                        kb >= 1 ? string.Format("{0} KB", kb) :
                         string.Format("{0} B", Math.Round(value, decimalPlaces));
 
             return size;
