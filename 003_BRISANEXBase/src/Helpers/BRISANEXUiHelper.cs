@@ -51,10 +51,12 @@ namespace BRISANEX.Base.Helpers
             {
                 using (Graphics graphics = Graphics.FromImage(metrics))
                 {
-                    Font font2 = new Font(inFont.FontFamily, inFont.Size + 1f, inFont.Style);
-                    SizeF realWidth = graphics.MeasureString(inText, font2, ActualWidth);
-                    var extraPorcentage = (100 + inExtraPercentage) / 100f;
-                    return (int)((realWidth.Height) * extraPorcentage);
+                    using (Font font2 = new Font(inFont.FontFamily, inFont.Size + 1f, inFont.Style))
+                    {
+                        SizeF realWidth = graphics.MeasureString(inText, font2, ActualWidth);
+                        var extraPorcentage = (100 + inExtraPercentage) / 100f;
+                        return (int)((realWidth.Height) * extraPorcentage);
+                    }
                 }
             }
         }

@@ -98,7 +98,7 @@ namespace BRISANEX.Base.Helpers
             RegistryKey rKey = null;
             try
             {
-                Registry.LocalMachine.CreateSubKey(path);
+                Registry.LocalMachine.CreateSubKey(path).Close();
                 rKey = Registry.LocalMachine.OpenSubKey(path, true);
                 rKey.SetValue(key, value);
                 return true;

@@ -114,6 +114,7 @@ namespace BRISANEX.Base.Helpers
         {
             error = string.Empty;
             buffer = null;
+            SolFSStream inputStream = null;
             try
             {
                 bool bAppend = false;
@@ -124,7 +125,7 @@ namespace BRISANEX.Base.Helpers
                 string streamPassword = password;
                 SolFSEncryption encryptionType = SolFSEncryption.ecNoEncryption;
                 int keySize = 0;
-                SolFSStream inputStream = new SolFSStream(st, filePath, bAppend, bCreate, bTransaction, bDryRun, bExclusive,
+                inputStream = new SolFSStream(st, filePath, bAppend, bCreate, bTransaction, bDryRun, bExclusive,
                     streamPassword, encryptionType, keySize);
 
                 if (inputStream.Length > 0)
@@ -143,6 +144,11 @@ namespace BRISANEX.Base.Helpers
             {
                 error = String.Format("_ExtractFile() error {0} - {1}", (int)ERROR.UNKNOWN_ERROR_IN_READ_FILE, ex.Message);
                 return (int)ERROR.UNKNOWN_ERROR_IN_READ_FILE;
+            }
+            finally
+            {
+                try { if (inputStream != null) inputStream.Close(); }
+                catch { }
             }
 
             return 0;

@@ -138,7 +138,7 @@ namespace BRISANEX.Base.Helpers
                     z.ExeFinishNotifier = true;
                     if (zipFile.EndsWith(".zip"))
                     {
-                        selfExtractFile = zipFile.Replace(".zip", ".exe");
+                        selfExtractFile = zipFile.Substring(0, zipFile.Length - 4) + ".exe";
                     }
                     else
                     {
