@@ -83,8 +83,7 @@ namespace telnorix.Base
         /// <returns>String</returns>
         public static string FormatForSql(DateTime d)
         {
-            string tmpStr = String.Format("{0:yyyy-MM-dd HH:mm:ss}", d);
-            return tmpStr;
+            return String.Format("{0:yyyy-MM-dd HH:mm:ss}", d);
         }
         
         /// <summary>
@@ -192,10 +191,7 @@ namespace telnorix.Base
             if (date == DateTime.MaxValue)
                 return date;
                 
-            DateTime filterEndDate;
-            DateTime myDate = PrepareStartDate(date);
-            filterEndDate = myDate.AddDays(1).AddMinutes(-1);
-            return filterEndDate;
+            return PrepareStartDate(date).AddDays(1).AddMinutes(-1);
 
         }
     }

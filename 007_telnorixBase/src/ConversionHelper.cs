@@ -8,21 +8,18 @@ namespace telnorix.Base
         public static byte[] StringToByteArray(String strToConvert)
         {
             UTF8Encoding enc = new UTF8Encoding();
-            byte[] retVal = enc.GetBytes(strToConvert);
-            return retVal;
+            return enc.GetBytes(strToConvert);
         }
 
         public static String ByteArrayToString(byte[] byteArray)
         {
             UTF8Encoding enc = new UTF8Encoding();
-            String strRetVal = enc.GetString(byteArray);
-            return strRetVal;
+            return enc.GetString(byteArray);
         }
 
         public static string ByteArrayToHexString(byte[] byteArray)
         {
-            string str = BitConverter.ToString(byteArray);
-            return str.Replace("-", "");
+            return BitConverter.ToString(byteArray).Replace("-", "");
         }
 
         // http://stackoverflow.com/questions/321370/convert-hex-string-to-byte-array
