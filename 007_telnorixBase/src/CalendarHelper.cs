@@ -159,10 +159,10 @@ namespace telnorix.Base
         /// <summary>
         /// Return the First and Last day of the Month, filling time of the first day to 0 and last to 23:59:59
         /// </summary>
-        public static void CalculateStartEndDate(int m_year, int m_month, out DateTime start, out DateTime end)
+        public static void CalculateStartEndDate(int year, int month, out DateTime start, out DateTime end)
         {
-            start = new DateTime(m_year, m_month, 1, 0, 0, 0);
-            end = GetLastDayOfMonth(m_year, m_month, true);
+            start = new DateTime(year, month, 1, 0, 0, 0);
+            end = GetLastDayOfMonth(year, month, true);
         }
 
         /// <summary>
