@@ -7,7 +7,7 @@ namespace telnorix.Base
 {
     public static class IEnumerableExtensions
     {
-        public static List<T> SortList<T>(this IEnumerable<T> dataSource, string fieldName, System.ComponentModel.ListSortDirection sortDirection)
+        public static List<T> SortList<T>(this IEnumerable<T> dataSource, string fieldName, ListSortDirection sortDirection)
         {
             List<T> sortedList = new List<T>();
             sortedList.AddRange(dataSource);
@@ -15,7 +15,7 @@ namespace telnorix.Base
             PropertyInfo propInfo = typeof(T).GetProperty(fieldName);
             sortedList.Sort((T a, T b) =>
                             {
-                                bool isSortDirectionAscending = sortDirection == System.ComponentModel.ListSortDirection.Ascending;
+                                bool isSortDirectionAscending = sortDirection == ListSortDirection.Ascending;
                                 object x = isSortDirectionAscending ? propInfo.GetValue(a, null) : propInfo.GetValue(b, null);
                                 object y = isSortDirectionAscending ? propInfo.GetValue(b, null) : propInfo.GetValue(a, null);
                                 

@@ -42,7 +42,7 @@ namespace telnorix.Base.Helpers
                      * Prefer the latest one.
                      * */ 
                     _fallback = Localizators.Where(x => x.FallbackContainer)
-                            .OrderByDescending(x => System.IO.File.GetLastWriteTime(x.HostAssembly.Location));
+                            .OrderByDescending(x => File.GetLastWriteTime(x.HostAssembly.Location));
                 }
                 
                 return _fallback;
