@@ -1,7 +1,7 @@
 namespace telnorix.Base
 {
 	/// <summary>
-	/// Summary description for ProcessStatus.
+	/// Summary description for ProgressStatus.
 	/// </summary>
 	public enum ProgressStatus
 	{
