@@ -106,7 +106,7 @@ namespace telnorix.Application.MenuBase.Controllers
             {
                 if (_fallbackModuleClassName == null)
                 {
-                    _fallbackModuleClassName = ConfigurationManager.AppSettings["FallbackMenuModule"];
+                    _fallbackModuleClassName = ConfigurationManager.AppSettings[Settings.KEY_FallbackMenuModule];
                 }
                 return _fallbackModuleClassName;
             }
