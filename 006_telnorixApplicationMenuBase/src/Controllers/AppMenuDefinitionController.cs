@@ -239,35 +239,31 @@ namespace telnorix.Application.MenuBase.Controllers
                 }
 
 
-                bool hide = false;
-                if (!hide)
+                if (menuDefition.CustomMenuCreator != null)
                 {
-                    if (menuDefition.CustomMenuCreator != null)
+                    if (menuDefition.IsPlaceholder)
                     {
-                        if (menuDefition.IsPlaceholder)
-                        {
-                            // drop placeholder //
-                            menuList.AddRange(menuDefition.CustomMenuCreator.GenerateMenuDefinition());
-                        }
-                        else
-                        {
-                            // assign results to children //
-                            menuDefition.ChildMenus = menuDefition.CustomMenuCreator.GenerateMenuDefinition();
-                        }
+                        // drop placeholder //
+                        menuList.AddRange(menuDefition.CustomMenuCreator.GenerateMenuDefinition());
                     }
                     else
-                        if (MenuNode.HasChildNodes)
-                        {
-                            menuDefition.ChildMenus = LoadMenuConfiguration(menuDefition.FullName, MenuNode, defaultAccessMode);
-                        }
-
-
-                    // Add menu description to following tree only //
-                    if (!menuDefition.IsPlaceholder || menuDefition.HasChildMenus)
                     {
-                        
-                        menuList.Add(menuDefition);
+                        // assign results to children //
+                        menuDefition.ChildMenus = menuDefition.CustomMenuCreator.GenerateMenuDefinition();
                     }
+                }
+                else
+                    if (MenuNode.HasChildNodes)
+                    {
+                        menuDefition.ChildMenus = LoadMenuConfiguration(menuDefition.FullName, MenuNode, defaultAccessMode);
+                    }
+
+
+                // Add menu description to following tree only //
+                if (!menuDefition.IsPlaceholder || menuDefition.HasChildMenus)
+                {
+                    
+                    menuList.Add(menuDefition);
                 }
             }
             return menuList;
