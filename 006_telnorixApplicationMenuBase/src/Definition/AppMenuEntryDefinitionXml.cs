@@ -61,13 +61,11 @@ namespace telnorix.Application.MenuBase.Definition
         /// </summary>
         private void InitProperties()
         {
-            XmlAttributeCollection AllPropertyNodes;
-            AllPropertyNodes = m_nodeSetting.Attributes;
             m_properties = new Dictionary<string, string>();
 
-            foreach (XmlAttribute prop in AllPropertyNodes)
+            foreach (XmlAttribute prop in m_nodeSetting.Attributes)
             {
-                m_properties.Add(prop.Name, prop.Value.ToString());
+                m_properties.Add(prop.Name, prop.Value);
             }
         }
 
