@@ -88,7 +88,7 @@ namespace telnorix.Application.MenuBase.Controllers
         #region Properties
 
         /// <summary>
-        /// Gets/Sets whether to use ITranslationRecource for name translation
+        /// Gets/Sets whether to use ILocalizableResource for name translation
         /// Default is true
         /// </summary>
         public bool UseTranslationHelper

@@ -162,7 +162,7 @@ namespace telnorix.Application.MenuBase.Definition
         {get;set;}
 
         /// <summary>
-        /// Reference to the ITranslationRecource class
+        /// Reference to the ILocalizableResource class
         /// If set to false translation aware methods like Name getters will return untranslated strings
         /// </summary>
         public bool UseTranslationHelper
