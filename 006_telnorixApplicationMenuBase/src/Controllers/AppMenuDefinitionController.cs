@@ -88,7 +88,7 @@ namespace telnorix.Application.MenuBase.Controllers
         #region Properties
 
         /// <summary>
-        /// Gets/Sets whether to use ITranslationRecource for name translation
+        /// Gets/Sets whether to use ILocalizableResource for name translation
         /// Default is true
         /// </summary>
         public bool UseTranslationHelper
@@ -106,7 +106,7 @@ namespace telnorix.Application.MenuBase.Controllers
             {
                 if (_fallbackModuleClassName == null)
                 {
-                    _fallbackModuleClassName = ConfigurationManager.AppSettings["FallbackMenuModule"];
+                    _fallbackModuleClassName = ConfigurationManager.AppSettings[Settings.KEY_FallbackMenuModule];
                 }
                 return _fallbackModuleClassName;
             }
@@ -239,35 +239,31 @@ namespace telnorix.Application.MenuBase.Controllers
                 }
 
 
-                bool hide = false;
-                if (!hide)
+                if (menuDefition.CustomMenuCreator != null)
                 {
-                    if (menuDefition.CustomMenuCreator != null)
+                    if (menuDefition.IsPlaceholder)
                     {
-                        if (menuDefition.IsPlaceholder)
-                        {
-                            // drop placeholder //
-                            menuList.AddRange(menuDefition.CustomMenuCreator.GenerateMenuDefinition());
-                        }
-                        else
-                        {
-                            // assign results to children //
-                            menuDefition.ChildMenus = menuDefition.CustomMenuCreator.GenerateMenuDefinition();
-                        }
+                        // drop placeholder //
+                        menuList.AddRange(menuDefition.CustomMenuCreator.GenerateMenuDefinition());
                     }
                     else
-                        if (MenuNode.HasChildNodes)
-                        {
-                            menuDefition.ChildMenus = LoadMenuConfiguration(menuDefition.FullName, MenuNode, defaultAccessMode);
-                        }
-
-
-                    // Add menu description to following tree only //
-                    if (!menuDefition.IsPlaceholder || menuDefition.HasChildMenus)
                     {
-                        
-                        menuList.Add(menuDefition);
+                        // assign results to children //
+                        menuDefition.ChildMenus = menuDefition.CustomMenuCreator.GenerateMenuDefinition();
                     }
+                }
+                else
+                    if (MenuNode.HasChildNodes)
+                    {
+                        menuDefition.ChildMenus = LoadMenuConfiguration(menuDefition.FullName, MenuNode, defaultAccessMode);
+                    }
+
+
+                // Add menu description to following tree only //
+                if (!menuDefition.IsPlaceholder || menuDefition.HasChildMenus)
+                {
+                    
+                    menuList.Add(menuDefition);
                 }
             }
             return menuList;
