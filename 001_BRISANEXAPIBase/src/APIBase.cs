@@ -132,9 +132,9 @@ namespace BRISANEX.API.Base
 				if (uri.Contains("%7c"))
 				{
 					//API Server v3 generate signature server side using %7C instead
-					const string fileName = "%7c";
+					const string encodedPipe = "%7c";
 					const string replaceWith = "|";
-					uri = uri.Replace(fileName, replaceWith);
+					uri = uri.Replace(encodedPipe, replaceWith);
 				}
 
 				var stringToSign = string.Join("\n", request.Method, reqDate, uri, requestPayload);
