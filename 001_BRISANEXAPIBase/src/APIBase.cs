@@ -17,9 +17,7 @@ namespace BRISANEX.API.Base
 		{
 			try
 			{
-				var httpClient = new HttpClient() { Timeout = new TimeSpan(1, 0, 0) };
-
-				return httpClient;
+				return new HttpClient() { Timeout = new TimeSpan(1, 0, 0) };
 			}
 			catch
 			{
@@ -82,8 +80,7 @@ namespace BRISANEX.API.Base
 				if (serverVersion == 4)
 				{
 					//RequestIdentifier is a must for API Server v4
-					var identifier = Guid.NewGuid();
-					reqIdentifier = identifier.ToString();
+					reqIdentifier = Guid.NewGuid().ToString();
 
 					request.Headers.Add("RequestIdentifier", reqIdentifier);
 
@@ -147,9 +144,7 @@ namespace BRISANEX.API.Base
 
 				var md5HashedPassword = MD5Helper.CreateMD5Hash(password.ToUpper());
 
-				var reqSignature = ASXAPIHelper.ComputeHash(md5HashedPassword, stringToSign);
-
-				return reqSignature;
+				return ASXAPIHelper.ComputeHash(md5HashedPassword, stringToSign);
 			}
 			catch
 			{
