@@ -351,7 +351,7 @@ namespace BRISANEX.API.Client
             HttpClient client = APIBase.InitHttpClient();
             errorMsg = string.Empty;
 
-            SearchResult retrievedMessage = null;
+            SearchResult retrievedResult = null;
             string requestUri = string.Format("api/searches/{0}/messages?page_range={1}&sort_column={2}&sort_type={3}", srcId, page_range, sortColumn, sortDirection);
 
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, APIBase.AbsolutePath(requestUri, url));
@@ -360,14 +360,14 @@ namespace BRISANEX.API.Client
             HttpResponseMessage response = client.SendAsync(request).Result;
             if (response.IsSuccessStatusCode)
             {
-                retrievedMessage = response.Content.ReadAsAsync<SearchResult>().Result;
+                retrievedResult = response.Content.ReadAsAsync<SearchResult>().Result;
             }
             else
             {
                 errorMsg = string.Format("{0} ({1})", (int)response.StatusCode, response.ReasonPhrase);
             }
 
-            returnValue = retrievedMessage;
+            returnValue = retrievedResult;
 
             return (returnValue);
         }
@@ -437,7 +437,7 @@ namespace BRISANEX.API.Client
             HttpClient client = APIBase.InitHttpClient();
             errorMsg = string.Empty;
 
-            Search retrievedMessages = new Search();
+            Search retrievedSearch = new Search();
             string requestUri = string.Format("api/searches/{0}", srcId);
 
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, APIBase.AbsolutePath(requestUri, url));
@@ -446,14 +446,14 @@ namespace BRISANEX.API.Client
             HttpResponseMessage response = client.SendAsync(request).Result;
             if (response.IsSuccessStatusCode)
             {
-                retrievedMessages = response.Content.ReadAsAsync<Search>().Result;
+                retrievedSearch = response.Content.ReadAsAsync<Search>().Result;
             }
             else
             {
                 errorMsg = string.Format("{0} ({1})", (int)response.StatusCode, response.ReasonPhrase);
             }
 
-            returnValue = retrievedMessages;
+            returnValue = retrievedSearch;
 
             return (returnValue);
         }
