@@ -303,8 +303,6 @@ namespace BRISANEX.API.Client
         /// <returns></returns>
         public static Message GetMessageById(string url, string username, string password, string publicKey, int msgId, string clientVersion, int serverVersion, out string errorMsg)
         {
-            Message returnValue = default(Message);
-
             HttpClient client = APIBase.InitHttpClient();
             errorMsg = string.Empty;
 
@@ -324,9 +322,7 @@ namespace BRISANEX.API.Client
                 errorMsg = string.Format("{0} ({1})", (int)response.StatusCode, response.ReasonPhrase);
             }
 
-            returnValue = retrievedMessage;
-
-            return (returnValue);
+            return retrievedMessage;
         }
 
         /// <summary>
@@ -346,8 +342,6 @@ namespace BRISANEX.API.Client
         /// <returns></returns>
         public static SearchResult GetSearchResult(string url, string username, string password, string publicKey, int srcId, string page_range, string sortColumn, int sortDirection, string clientVersion, int serverVersion, ref string errorMsg)
         {
-            SearchResult returnValue = default(SearchResult);
-
             HttpClient client = APIBase.InitHttpClient();
             errorMsg = string.Empty;
 
@@ -367,9 +361,7 @@ namespace BRISANEX.API.Client
                 errorMsg = string.Format("{0} ({1})", (int)response.StatusCode, response.ReasonPhrase);
             }
 
-            returnValue = retrievedResult;
-
-            return (returnValue);
+            return retrievedResult;
         }
 
         /// <summary>
@@ -386,8 +378,6 @@ namespace BRISANEX.API.Client
         /// <returns></returns>
         public static IEnumerable<Message> GetSearchMessages(string url, string username, string password, string publicKey, int srcId, string clientVersion, int serverVersion, out string errorMsg)
         {
-            IEnumerable<Message> returnValue = default(IEnumerable<Message>);
-
             HttpClient client = APIBase.InitHttpClient();
             errorMsg = string.Empty;
 
@@ -407,9 +397,7 @@ namespace BRISANEX.API.Client
                 errorMsg = string.Format("{0} ({1})", (int)response.StatusCode, response.ReasonPhrase);
             }
 
-            returnValue = retrievedMessages;
-
-            return (returnValue);
+            return retrievedMessages;
         }
         #endregion
 
@@ -432,8 +420,6 @@ namespace BRISANEX.API.Client
         /// <returns></returns>
         public static Search GetSearch(string url, string username, string password, string publicKey, int srcId, string clientVersion, int serverVersion, out string errorMsg)
         {
-            Search returnValue = default(Search);
-
             HttpClient client = APIBase.InitHttpClient();
             errorMsg = string.Empty;
 
@@ -453,9 +439,7 @@ namespace BRISANEX.API.Client
                 errorMsg = string.Format("{0} ({1})", (int)response.StatusCode, response.ReasonPhrase);
             }
 
-            returnValue = retrievedSearch;
-
-            return (returnValue);
+            return retrievedSearch;
         }
 
         /// <summary>
@@ -512,8 +496,6 @@ namespace BRISANEX.API.Client
         /// <returns></returns>
         public static Attachment GetAttachmentById(string url, string username, string password, string publicKey, int attId, string clientVersion, int serverVersion, out string errorMsg)
         {
-            Attachment returnValue = default(Attachment);
-
             HttpClient client = APIBase.InitHttpClient();
             errorMsg = string.Empty;
 
@@ -533,9 +515,7 @@ namespace BRISANEX.API.Client
                 errorMsg = string.Format("{0} ({1})", (int)response.StatusCode, response.ReasonPhrase);
             }
 
-            returnValue = retrievedAttachment;
-
-            return (returnValue);
+            return retrievedAttachment;
         }
 
         /// <summary>
