@@ -77,14 +77,12 @@ namespace SolFS.Internal
 
         internal static void free(void* p) { if (p != null) Marshal.FreeHGlobal((IntPtr)p); }
 
-        internal static void oh(int result)
+        internal static void StorageCheck(int result)
         {
             if (result == 0) return;
             string message = ErrorHandlerHelper.g_ErrorMessages[result] as string ?? "SolFS error " + result;
             throw new ESolFSError(message, result);
         }
-
-        internal static void StorageCheck(int result) => oh(result);
 
         static string Str(char* s) => s == null ? null : new string(s);
 

@@ -9,35 +9,35 @@ namespace SolFS
     {
         protected void CheckClosed()
         {
-            if (m_Closed) External.oh(SolFSErrorCode.errHandleClosed);
+            if (m_Closed) External.StorageCheck(SolFSErrorCode.errHandleClosed);
         }
 
         protected void CheckActive()
         {
-            if (!m_Active) External.oh(SolFSErrorCode.errStorageNotActive);
+            if (!m_Active) External.StorageCheck(SolFSErrorCode.errStorageNotActive);
         }
 
         protected void CheckNotActive()
         {
-            if (m_Active) External.oh(SolFSErrorCode.errStorageActive);
+            if (m_Active) External.StorageCheck(SolFSErrorCode.errStorageActive);
         }
 
         protected void CheckCB()
         {
-            if (!IsCB()) External.oh(SolFSErrorCode.errInvalidParameter);
+            if (!IsCB()) External.StorageCheck(SolFSErrorCode.errInvalidParameter);
         }
 
         // The stand-in engine keeps a storage in a file of its own only: no storage through file callbacks.
         protected void CreateCB(string fileName, bool overwrite, int pageSize, string logo)
         {
             FileName = fileName;
-            External.oh(SolFSErrorCode.errNotImplemented);
+            External.StorageCheck(SolFSErrorCode.errNotImplemented);
         }
 
         protected void OpenCB(string fileName)
         {
             FileName = fileName;
-            External.oh(SolFSErrorCode.errNotImplemented);
+            External.StorageCheck(SolFSErrorCode.errNotImplemented);
         }
 
         protected void DeleteFromList()
@@ -98,7 +98,7 @@ namespace SolFS
                 }
                 if (res == 0 && !valid) res = SolFSErrorCode.errInvalidPassword;
                 if (res != 0 && st != null) External.StorageClose(st);
-                External.oh(res);
+                External.StorageCheck(res);
                 External.StorageSetCaseSensitive(st, m_CaseSensitive);
                 (*(StorageStruct*)st).AutoCompact = m_AutoCompact;
                 (*(StorageStruct*)st).BufferSize = (short)m_Buffering;
@@ -124,7 +124,7 @@ namespace SolFS
         unsafe public static void CheckAndRepair(string fileName, int pageSize, int flags, string password)
         {
             fixed (char* name = fileName, pw = password)
-                External.oh(External.StorageCheckAndRepair(name, (uint)pageSize, (uint)flags, pw, (uint)(password ?? "").Length));
+                External.StorageCheck(External.StorageCheckAndRepair(name, (uint)pageSize, (uint)flags, pw, (uint)(password ?? "").Length));
         }
 
         unsafe public int GetFileAttributes(string fileName)
@@ -132,7 +132,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             uint attributes;
             fixed (char* name = fileName)
-                External.oh(External.StorageGetFileAttributes(m_Storage, name, &attributes));
+                External.StorageCheck(External.StorageGetFileAttributes(m_Storage, name, &attributes));
             return (int)attributes;
         }
 
@@ -140,7 +140,7 @@ namespace SolFS
         {
             CheckClosed(); CheckActive();
             fixed (char* oldName = oldFileName, newName = newFileName)
-                External.oh(External.StorageMoveFile(m_Storage, oldName, newName));
+                External.StorageCheck(External.StorageMoveFile(m_Storage, oldName, newName));
         }
 
         unsafe public DateTime GetFileCreationTime(string fileName)
@@ -148,7 +148,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             double value;
             fixed (char* name = fileName)
-                External.oh(External.StorageGetFileCreationTime(m_Storage, name, &value));
+                External.StorageCheck(External.StorageGetFileCreationTime(m_Storage, name, &value));
             return DateTime.FromOADate(value).ToLocalTime();
         }
 
@@ -157,7 +157,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             double value;
             fixed (char* name = fileName)
-                External.oh(External.StorageGetFileModificationTime(m_Storage, name, &value));
+                External.StorageCheck(External.StorageGetFileModificationTime(m_Storage, name, &value));
             return DateTime.FromOADate(value).ToLocalTime();
         }
 
@@ -166,7 +166,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             double value;
             fixed (char* name = fileName)
-                External.oh(External.StorageGetFileLastAccessTime(m_Storage, name, &value));
+                External.StorageCheck(External.StorageGetFileLastAccessTime(m_Storage, name, &value));
             return DateTime.FromOADate(value).ToLocalTime();
         }
 
@@ -177,10 +177,10 @@ namespace SolFS
             uint size;
             fixed (char* name = fileName)
             {
-                External.oh(External.StorageGetFileTagInfo(m_Storage, name, (ushort)TagID, &exists, &size));
+                External.StorageCheck(External.StorageGetFileTagInfo(m_Storage, name, (ushort)TagID, &exists, &size));
                 byte[] data = new byte[size];
                 fixed (byte* d = data)
-                    External.oh(External.StorageGetFileTag(m_Storage, name, (ushort)TagID, d, &size));
+                    External.StorageCheck(External.StorageGetFileTag(m_Storage, name, (ushort)TagID, d, &size));
                 return data;
             }
         }
@@ -191,7 +191,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             bool value;
             fixed (char* name = fileName, tag = tagName)
-                External.oh(External.StorageGetFileTagAsBool(m_Storage, name, tag, (ushort)tagID, &value));
+                External.StorageCheck(External.StorageGetFileTagAsBool(m_Storage, name, tag, (ushort)tagID, &value));
             return value;
         }
 
@@ -200,7 +200,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             long value;
             fixed (char* name = fileName, tag = tagName)
-                External.oh(External.StorageGetFileTagAsNumber(m_Storage, name, tag, (ushort)tagID, &value));
+                External.StorageCheck(External.StorageGetFileTagAsNumber(m_Storage, name, tag, (ushort)tagID, &value));
             return value;
         }
 
@@ -209,7 +209,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             double value;
             fixed (char* name = fileName, tag = tagName)
-                External.oh(External.StorageGetFileTagAsDateTime(m_Storage, name, tag, (ushort)tagID, &value));
+                External.StorageCheck(External.StorageGetFileTagAsDateTime(m_Storage, name, tag, (ushort)tagID, &value));
             return DateTime.FromOADate(value).ToLocalTime();
         }
 
@@ -218,7 +218,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             char* value;
             fixed (char* name = fileName, tag = tagName)
-                External.oh(External.StorageGetFileTagAsString(m_Storage, name, tag, (ushort)tagID, &value));
+                External.StorageCheck(External.StorageGetFileTagAsString(m_Storage, name, tag, (ushort)tagID, &value));
             try { return new string(value); }
             finally { External.free(value); }
         }
@@ -228,7 +228,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             byte* value;
             fixed (char* name = fileName, tag = tagName)
-                External.oh(External.StorageGetFileTagAsAnsiString(m_Storage, name, tag, (ushort)tagID, &value));
+                External.StorageCheck(External.StorageGetFileTagAsAnsiString(m_Storage, name, tag, (ushort)tagID, &value));
             try { return Marshal.PtrToStringAnsi((IntPtr)value); }
             finally { External.free(value); }
         }
@@ -258,7 +258,7 @@ namespace SolFS
             CheckClosed(); CheckActive();
             StorageSearchStruct s;
             StorageSearch.StorageSearch2TStorageSearch(search, &s);
-            External.oh(External.StorageFindClose(m_Storage, &s));
+            External.StorageCheck(External.StorageFindClose(m_Storage, &s));
             StorageSearch.Init(ref search);
         }
 
@@ -266,7 +266,7 @@ namespace SolFS
         {
             if (res == SolFSErrorCode.errNoMoreFiles)
                 return false;
-            External.oh(res);
+            External.StorageCheck(res);
             search.SearchHandle = (void*)s->SearchHandle;
             search.FullName = new string((char*)s->FullName);
             search.FileName = new string((char*)s->FileName);

@@ -115,7 +115,7 @@ namespace SolFS
                 IntPtr ip = new IntPtr((void*)keys);
                 Marshal.Copy(newKey, 0, ip, len);
                 
-                External.oh (External.StorageSetRegistrationKey ((byte*)keys));
+                External.StorageCheck (External.StorageSetRegistrationKey ((byte*)keys));
 		    }
             finally
             {
@@ -332,7 +332,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageDeleteFile(m_Storage, fileName2));
+                External.StorageCheck(External.StorageDeleteFile(m_Storage, fileName2));
             }
             finally
             {
@@ -373,7 +373,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageCreateDirectory(m_Storage, directory2));
+                External.StorageCheck(External.StorageCreateDirectory(m_Storage, directory2));
             }
             finally
             {
@@ -394,7 +394,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageDeleteDirectory(m_Storage, directory2));
+                External.StorageCheck(External.StorageDeleteDirectory(m_Storage, directory2));
             }
             finally
             {
@@ -415,7 +415,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageForceCreateDirectories(m_Storage, path2));
+                External.StorageCheck(External.StorageForceCreateDirectories(m_Storage, path2));
             }
             finally
             {
@@ -455,7 +455,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileAttributes(m_Storage, fileName2, (uint)attributes));
+                External.StorageCheck(External.StorageSetFileAttributes(m_Storage, fileName2, (uint)attributes));
             }
             finally
             {
@@ -490,7 +490,7 @@ namespace SolFS
                 try
                 {
 
-                    External.oh(External.StorageSetFileTag(m_Storage, fileName2, (ushort)TagID, (void*)TagData2, (uint)TagDataSize));
+                    External.StorageCheck(External.StorageSetFileTag(m_Storage, fileName2, (ushort)TagID, (void*)TagData2, (uint)TagDataSize));
                 }
                 finally
                 {
@@ -519,7 +519,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageDeleteFileTag(m_Storage, fileName2, (ushort)TagID));
+                External.StorageCheck(External.StorageDeleteFileTag(m_Storage, fileName2, (ushort)TagID));
             }
             finally
             {
@@ -545,7 +545,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileCreationTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileCreationTime(m_Storage, fileName2, tagValue2));
             }
             finally
             {
@@ -568,7 +568,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileModificationTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileModificationTime(m_Storage, fileName2, tagValue2));
             }
             finally
             {
@@ -591,7 +591,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileLastAccessTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileLastAccessTime(m_Storage, fileName2, tagValue2));
             }
             finally
             {
@@ -654,7 +654,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageAddTagName(m_Storage, (ushort)tagID, (ushort)tagValueType, tagName2));
+                External.StorageCheck(External.StorageAddTagName(m_Storage, (ushort)tagID, (ushort)tagValueType, tagName2));
             }
             finally
             {
@@ -675,7 +675,7 @@ namespace SolFS
             else
                 res = External.TStorageDeleteTagName((StorageStruct*)st, (ushort)tagID);
             
-            External.oh(res);
+            External.StorageCheck(res);
         }
 
         unsafe public void SetFileTagAsBool(String fileName, String tagName, int tagID, [MarshalAs(UnmanagedType.U1)]Boolean value)
@@ -692,7 +692,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsBool(m_Storage, fileName2, tagName2, (ushort)tagID, value));
+                External.StorageCheck(External.StorageSetFileTagAsBool(m_Storage, fileName2, tagName2, (ushort)tagID, value));
             }
             finally
             {
@@ -720,7 +720,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsString(m_Storage, fileName2, tagName2, (ushort)tagID, value2));
+                External.StorageCheck(External.StorageSetFileTagAsString(m_Storage, fileName2, tagName2, (ushort)tagID, value2));
             }
             finally
             {
@@ -749,7 +749,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsAnsiString(m_Storage, fileName2, tagName2, (ushort)tagID, value2));
+                External.StorageCheck(External.StorageSetFileTagAsAnsiString(m_Storage, fileName2, tagName2, (ushort)tagID, value2));
             }
             finally
             {
@@ -780,7 +780,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsDateTime(m_Storage, fileName2, tagName2, (ushort)tagID, val2));
+                External.StorageCheck(External.StorageSetFileTagAsDateTime(m_Storage, fileName2, tagName2, (ushort)tagID, val2));
             }
             finally
             {
@@ -805,7 +805,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsNumber(m_Storage, fileName2, tagName2, (ushort)tagID, value));
+                External.StorageCheck(External.StorageSetFileTagAsNumber(m_Storage, fileName2, tagName2, (ushort)tagID, value));
             }
             finally
             {
@@ -830,7 +830,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageDeleteFileTagByName(m_Storage, fileName2, tagName2));
+                External.StorageCheck(External.StorageDeleteFileTagByName(m_Storage, fileName2, tagName2));
             }
             finally
             {
@@ -867,7 +867,7 @@ namespace SolFS
                             (*(StorageStruct*)st).BufferSize = (short)value;
                             res = 0;
                         }
-                        External.oh(res);
+                        External.StorageCheck(res);
                     }
             }
         }
@@ -888,7 +888,7 @@ namespace SolFS
                         retValue = (uint)(*(StorageStruct*)st).MaxTransactionSize;
                         res = 0;
                     }
-                    External.oh(res);
+                    External.StorageCheck(res);
                 }
                 m_MaxTransactionSize = (int)retValue;
                 return (int)retValue;
@@ -907,7 +907,7 @@ namespace SolFS
                             (*(StorageStruct*)st).MaxTransactionSize = value;
                             res = 0;
                         }
-                        External.oh(res);
+                        External.StorageCheck(res);
                 }
             }
         }
@@ -949,7 +949,7 @@ namespace SolFS
                     retValue = (uint)(*(StorageStruct*)st).AutoCompact;
                     res = 0;
                 }
-                External.oh(res);
+                External.StorageCheck(res);
                 return retValue;
             }
             set
@@ -966,7 +966,7 @@ namespace SolFS
                         (*(StorageStruct*)st).AutoCompact = value;
                         res = 0;
                     }
-                    External.oh(res);
+                    External.StorageCheck(res);
                 }
                 m_AutoCompact = value;
             }
@@ -1043,7 +1043,7 @@ namespace SolFS
                     localValue = (*(StorageStruct*)st).LastAccessTime;
                     res = 0;
                 }
-                External.oh(res);
+                External.StorageCheck(res);
                 DateTime tmp = DateTime.FromOADate(localValue);
                 return tmp.ToLocalTime();
             }
@@ -1064,7 +1064,7 @@ namespace SolFS
                     localValue = (*(StorageStruct*)st).LastWriteTime;
                     res = 0;
                 }
-                External.oh(res);
+                External.StorageCheck(res);
                 DateTime tmp = DateTime.FromOADate(localValue);
                 return tmp.ToLocalTime();
             }
@@ -1150,7 +1150,7 @@ namespace SolFS
                             else
                                 result = (*(StorageStruct*)st).ReadOnly != 0;
                         }
-                        External.oh(res);
+                        External.StorageCheck(res);
                         
                         if (result)
                             ro = 1;
