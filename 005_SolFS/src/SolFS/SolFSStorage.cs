@@ -671,7 +671,7 @@ namespace SolFS
             void* st = m_Storage; 
             int res;
             if (st == null)
-                res = -24;
+                res = SolFSErrorCode.errInvalidParameter;
             else
                 res = External.TStorageDeleteTagName((StorageStruct*)st, (ushort)tagID);
             
@@ -859,9 +859,9 @@ namespace SolFS
                     {
                         void* st = m_Storage;
                         if (st == null)
-                            res = -24;
+                            res = SolFSErrorCode.errInvalidParameter;
                         else if (value == 0)
-                            res = -24;
+                            res = SolFSErrorCode.errInvalidParameter;
                         else
                         {
                             (*(StorageStruct*)st).BufferSize = (short)value;
@@ -882,7 +882,7 @@ namespace SolFS
                     void* st = m_Storage;
                     int res;
                     if (st == null)
-                        res = -24;
+                        res = SolFSErrorCode.errInvalidParameter;
                     else
                     {
                         retValue = (uint)(*(StorageStruct*)st).MaxTransactionSize;
@@ -901,7 +901,7 @@ namespace SolFS
                     {
                         void* st = m_Storage;
                         if (st == null)
-                            res = -24;
+                            res = SolFSErrorCode.errInvalidParameter;
                         else
                         {
                             (*(StorageStruct*)st).MaxTransactionSize = value;
@@ -943,7 +943,7 @@ namespace SolFS
                 void* st = m_Storage; 
                 int res;
                 if (st == null)
-                    res = -24;
+                    res = SolFSErrorCode.errInvalidParameter;
                 else
                 {
                     retValue = (uint)(*(StorageStruct*)st).AutoCompact;
@@ -960,7 +960,7 @@ namespace SolFS
                 {
                     void* st = m_Storage; 
                     if (st == null)
-                        res = -24;
+                        res = SolFSErrorCode.errInvalidParameter;
                     else 
                     {
                         (*(StorageStruct*)st).AutoCompact = value;
@@ -1037,7 +1037,7 @@ namespace SolFS
                 double localValue = 0.0;
                 int res;
                 if (st == null)
-                    res = -24;
+                    res = SolFSErrorCode.errInvalidParameter;
                 else
                 {
                     localValue = (*(StorageStruct*)st).LastAccessTime;
@@ -1058,7 +1058,7 @@ namespace SolFS
                 double localValue = 0.0;
                 int res;
                 if (st == null)
-                    res = -24;
+                    res = SolFSErrorCode.errInvalidParameter;
                 else
                 {
                     localValue = (*(StorageStruct*)st).LastWriteTime;
@@ -1141,12 +1141,12 @@ namespace SolFS
                     {
                         void* st = m_Storage; 
                         if (st == null)
-                            res = -24;
+                            res = SolFSErrorCode.errInvalidParameter;
                         else
                         {
                             res = 0;
                             if ((*(StorageStruct*)st).LastGrowPageCount == 0)
-                                res = -15;
+                                res = SolFSErrorCode.errStorageNotActive;
                             else
                                 result = (*(StorageStruct*)st).ReadOnly != 0;
                         }

@@ -62,7 +62,7 @@ namespace SolFS
 		{
 			CheckClosed();
 			void* stream = m_Stream;
-			int res = ((stream == null) ? (-24) : TStorageFileHandlerFlush((StorageFileHandlerStruct*)stream, 0u));
+			int res = ((stream == null) ? SolFSErrorCode.errInvalidParameter : TStorageFileHandlerFlush((StorageFileHandlerStruct*)stream, 0u));
 			StorageCheck(res);
 		}
 
