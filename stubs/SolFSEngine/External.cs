@@ -94,30 +94,30 @@ namespace SolFS.Internal
             {
                 try { return action(); }
                 catch (StorageError e) { return e.Code; }
-                catch (FileNotFoundException) { return -8; }
-                catch (DirectoryNotFoundException) { return -9; }
-                catch (UnauthorizedAccessException) { return -31; }
-                catch (IOException) { return -10; }
-                catch (ArgumentException) { return -24; }
+                catch (FileNotFoundException) { return SolFSErrorCode.errFileNotFound; }
+                catch (DirectoryNotFoundException) { return SolFSErrorCode.errPathNotFound; }
+                catch (UnauthorizedAccessException) { return SolFSErrorCode.errFileAccessDenied; }
+                catch (IOException) { return SolFSErrorCode.errSharingViolation; }
+                catch (ArgumentException) { return SolFSErrorCode.errInvalidParameter; }
             }
         }
 
         static Store GetStore(void* storage)
         {
-            if (storage == null || !Stores.TryGetValue(((StorageStruct*)storage)->Handle, out Store st)) throw new StorageError(-24);
+            if (storage == null || !Stores.TryGetValue(((StorageStruct*)storage)->Handle, out Store st)) throw new StorageError(SolFSErrorCode.errInvalidParameter);
             return st;
         }
 
         static Store Writable(void* storage)
         {
             Store st = GetStore(storage);
-            if (st.ReadOnly) throw new StorageError(-17);
+            if (st.ReadOnly) throw new StorageError(SolFSErrorCode.errStorageReadOnly);
             return st;
         }
 
         static Handle GetHandle(void* file)
         {
-            if (file == null || !Files.TryGetValue(((StorageFileHandlerStruct*)file)->Handle, out Handle h)) throw new StorageError(-30);
+            if (file == null || !Files.TryGetValue(((StorageFileHandlerStruct*)file)->Handle, out Handle h)) throw new StorageError(SolFSErrorCode.errInvalidStreamHandle);
             return h;
         }
         #endregion
@@ -156,7 +156,7 @@ namespace SolFS.Internal
             try
             {
                 var r = new BinaryReader(s, Encoding.UTF8);
-                if (Encoding.ASCII.GetString(r.ReadBytes(8)) != "SolFSstb") throw new StorageError(-1);
+                if (Encoding.ASCII.GetString(r.ReadBytes(8)) != "SolFSstb") throw new StorageError(SolFSErrorCode.errInvalidStorageFile);
                 st.PageSize = r.ReadUInt32();
                 st.Logo = r.ReadString();
                 st.Encryption = r.ReadUInt32();
@@ -167,9 +167,9 @@ namespace SolFS.Internal
                     st.TagNames[id] = new KeyValuePair<ushort, string>(type, r.ReadString());
                 }
                 st.Root = ReadNode(r, null);
-                if (s.Position != s.Length) throw new StorageError(-3);
+                if (s.Position != s.Length) throw new StorageError(SolFSErrorCode.errStorageFileCorrupted);
             }
-            catch (EndOfStreamException) { throw new StorageError(-3); }
+            catch (EndOfStreamException) { throw new StorageError(SolFSErrorCode.errStorageFileCorrupted); }
         }
 
         static Node ReadNode(BinaryReader r, Node parent)
@@ -187,7 +187,7 @@ namespace SolFS.Internal
 
         static int NewStore(char* FileName, void** Storage, char PathSeparator, bool UseTransactions, bool UseAccessTime, bool readOnly, Func<Store, int> action)
         {
-            if (FileName == null || Storage == null) return -24;
+            if (FileName == null || Storage == null) return SolFSErrorCode.errInvalidParameter;
             var st = new Store();
             st.Struct = (StorageStruct*)malloc((uint)sizeof(StorageStruct));
             *st.Struct = default(StorageStruct);
@@ -217,13 +217,13 @@ namespace SolFS.Internal
             if (UseTransactions || Logo != null)
             {
                 if (KeyFlags == 1u)
-                    return -33;
+                    return SolFSErrorCode.errNotImplemented;
             }
-            if (PageSize < 512 || PageSize > 65536 || (PageSize & (PageSize - 1)) != 0) return -2;
+            if (PageSize < 512 || PageSize > 65536 || (PageSize & (PageSize - 1)) != 0) return SolFSErrorCode.errInvalidPageSize;
             return NewStore(FileName, Storage, PathSeparator, UseTransactions, UseAccessTime, false, st =>
             {
                 string path = Str(FileName);
-                if (!Overwrite && System.IO.File.Exists(path)) return -5;
+                if (!Overwrite && System.IO.File.Exists(path)) return SolFSErrorCode.errFileOrDirectoryAlreadyExists;
                 st.File = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
                 st.PageSize = PageSize;
                 st.Logo = Str(Logo);
@@ -237,7 +237,7 @@ namespace SolFS.Internal
         static int Open(char* FileName, void** Storage, char PathSeparator, bool UseTransactions, bool UseAccessTime, bool readOnly)
         {
             if (UseTransactions && KeyFlags == 1u)
-                return -33;
+                return SolFSErrorCode.errNotImplemented;
             return NewStore(FileName, Storage, PathSeparator, UseTransactions, UseAccessTime, readOnly, st =>
             {
                 st.File = new FileStream(Str(FileName), FileMode.Open, readOnly ? FileAccess.Read : FileAccess.ReadWrite, readOnly ? FileShare.Read : FileShare.None);
@@ -299,7 +299,7 @@ namespace SolFS.Internal
         internal static int StorageSetCaseSensitive(void* Storage, bool Value)
         {
             if (Storage == null)
-                return -24;
+                return SolFSErrorCode.errInvalidParameter;
             ((StorageStruct*)Storage)->CaseSensitive = (byte)(Value ? 1 : 0);
             return 0;
         }
@@ -307,11 +307,11 @@ namespace SolFS.Internal
         internal static int StorageSetEncryption(void* Storage, uint Encryption, char* OldPassword, uint OldPasswordLen, char* NewPassword, uint NewPasswordLen)
         {
             if (Encryption != 0u && KeyFlags == 1u)
-                return -33;
+                return SolFSErrorCode.errNotImplemented;
             return Run(() =>
             {
                 Store st = Writable(Storage);
-                if (st.Password != Str(OldPassword, OldPasswordLen)) return -16;
+                if (st.Password != Str(OldPassword, OldPasswordLen)) return SolFSErrorCode.errInvalidPassword;
                 st.Encryption = Encryption;
                 st.Password = Str(NewPassword, NewPasswordLen);
                 Save(st);
@@ -331,7 +331,7 @@ namespace SolFS.Internal
         #region paths and directories
         static List<string> Split(Store st, string path)
         {
-            if (path == null) throw new StorageError(-24);
+            if (path == null) throw new StorageError(SolFSErrorCode.errInvalidParameter);
             var parts = new List<string>();
             var sb = new StringBuilder();
             foreach (char c in path + st.Struct->PathSeparator)
@@ -341,7 +341,7 @@ namespace SolFS.Internal
                     if (sb.Length > 0) parts.Add(sb.ToString());
                     sb.Clear();
                 }
-                else if (c == '*' || c == '?' || c < ' ') throw new StorageError(-13);
+                else if (c == '*' || c == '?' || c < ' ') throw new StorageError(SolFSErrorCode.errInvalidFileName);
                 else sb.Append(c);
             }
             return parts;
@@ -364,7 +364,7 @@ namespace SolFS.Internal
         static Node Existing(Store st, char* path)
         {
             Node n = Find(st, Str(path));
-            if (n == null) throw new StorageError(-8);
+            if (n == null) throw new StorageError(SolFSErrorCode.errFileNotFound);
             return n;
         }
 
@@ -372,13 +372,13 @@ namespace SolFS.Internal
         static Node ParentOf(Store st, string path, out string name)
         {
             List<string> parts = Split(st, path);
-            if (parts.Count == 0) throw new StorageError(-13);
+            if (parts.Count == 0) throw new StorageError(SolFSErrorCode.errInvalidFileName);
             name = parts[parts.Count - 1];
             Node dir = st.Root;
             for (int i = 0; i < parts.Count - 1; i++)
             {
                 dir = Child(st, dir, parts[i]);
-                if (dir == null || !dir.IsDirectory) throw new StorageError(-9);
+                if (dir == null || !dir.IsDirectory) throw new StorageError(SolFSErrorCode.errPathNotFound);
             }
             return dir;
         }
@@ -396,7 +396,7 @@ namespace SolFS.Internal
         {
             Store st = Writable(Storage);
             Node dir = ParentOf(st, Str(Directory), out string name);
-            if (Child(st, dir, name) != null) return -5;
+            if (Child(st, dir, name) != null) return SolFSErrorCode.errFileOrDirectoryAlreadyExists;
             Add(st, dir, name, AttrDirectory);
             Save(st);
             return 0;
@@ -409,7 +409,7 @@ namespace SolFS.Internal
             foreach (string part in Split(st, Str(Path)))
             {
                 Node next = Child(st, dir, part) ?? Add(st, dir, part, AttrDirectory);
-                if (!next.IsDirectory) return -5;
+                if (!next.IsDirectory) return SolFSErrorCode.errFileOrDirectoryAlreadyExists;
                 dir = next;
             }
             Save(st);
@@ -420,9 +420,9 @@ namespace SolFS.Internal
         {
             Store st = Writable(Storage);
             Node n = Find(st, Str(name));
-            if (n == null || n == st.Root || n.IsDirectory != directory) return directory ? -9 : -8;
-            if (n.Children.Count > 0) return -28;
-            if (n.OpenCount > 0) return -10;
+            if (n == null || n == st.Root || n.IsDirectory != directory) return directory ? SolFSErrorCode.errPathNotFound : SolFSErrorCode.errFileNotFound;
+            if (n.Children.Count > 0) return SolFSErrorCode.errDirectoryNotEmpty;
+            if (n.OpenCount > 0) return SolFSErrorCode.errSharingViolation;
             n.Parent.Children.Remove(n);
             n.Parent.Modification = Now();
             Save(st);
@@ -438,10 +438,10 @@ namespace SolFS.Internal
             Store st = Writable(Storage);
             Node n = Existing(st, OldFileName);
             Node dir = ParentOf(st, Str(NewFileName), out string name);
-            if (Child(st, dir, name) != null) return -5;
+            if (Child(st, dir, name) != null) return SolFSErrorCode.errFileOrDirectoryAlreadyExists;
             for (Node d = dir; d != null; d = d.Parent)
-                if (d == n) return -24;
-            if (n.OpenCount > 0) return -10;
+                if (d == n) return SolFSErrorCode.errInvalidParameter;
+            if (n.OpenCount > 0) return SolFSErrorCode.errSharingViolation;
             n.Parent.Children.Remove(n);
             n.Parent.Modification = Now();
             n.Name = name;
@@ -460,7 +460,7 @@ namespace SolFS.Internal
         internal static int StorageSetFileAttributes(void* Storage, char* FileName, uint Attributes)
         {
             if ((Attributes & 4294901760u) != 0u && KeyFlags == 1u)
-                return -33;
+                return SolFSErrorCode.errNotImplemented;
             return Run(() =>
             {
                 Store st = Writable(Storage);
@@ -522,8 +522,8 @@ namespace SolFS.Internal
 
         internal static int StorageGetFileTag(void* Storage, char* FileName, ushort TagID, void* TagData, uint* TagDataSize) => Run(() =>
         {
-            if (!Existing(GetStore(Storage), FileName).Tags.TryGetValue(TagID, out var tag)) return -27;
-            if (*TagDataSize < tag.Value.Length) { *TagDataSize = (uint)tag.Value.Length; return -22; }
+            if (!Existing(GetStore(Storage), FileName).Tags.TryGetValue(TagID, out var tag)) return SolFSErrorCode.errTagNotFound;
+            if (*TagDataSize < tag.Value.Length) { *TagDataSize = (uint)tag.Value.Length; return SolFSErrorCode.errBufferTooSmall; }
             if (tag.Value.Length > 0) Marshal.Copy(tag.Value, 0, (IntPtr)TagData, tag.Value.Length);
             *TagDataSize = (uint)tag.Value.Length;
             return 0;
@@ -532,7 +532,7 @@ namespace SolFS.Internal
         internal static int StorageDeleteFileTag(void* Storage, char* FileName, ushort TagID) => Run(() =>
         {
             Store st = Writable(Storage);
-            if (!Existing(st, FileName).Tags.Remove(TagID)) return -27;
+            if (!Existing(st, FileName).Tags.Remove(TagID)) return SolFSErrorCode.errTagNotFound;
             Save(st);
             return 0;
         });
@@ -541,9 +541,9 @@ namespace SolFS.Internal
         {
             Store st = Writable(Storage);
             string name = Str(TagName);
-            if (string.IsNullOrEmpty(name) || TagID == 0) return -24;
+            if (string.IsNullOrEmpty(name) || TagID == 0) return SolFSErrorCode.errInvalidParameter;
             foreach (var t in st.TagNames)
-                if (t.Key == TagID || string.Equals(t.Value.Value, name, StringComparison.OrdinalIgnoreCase)) return -5;
+                if (t.Key == TagID || string.Equals(t.Value.Value, name, StringComparison.OrdinalIgnoreCase)) return SolFSErrorCode.errFileOrDirectoryAlreadyExists;
             st.TagNames[TagID] = new KeyValuePair<ushort, string>(TagValueType, name);
             Save(st);
             return 0;
@@ -552,7 +552,7 @@ namespace SolFS.Internal
         internal static int TStorageDeleteTagName(StorageStruct* Self, ushort TagID) => Run(() =>
         {
             Store st = Writable(Self);
-            if (!st.TagNames.Remove(TagID)) return -27;
+            if (!st.TagNames.Remove(TagID)) return SolFSErrorCode.errTagNotFound;
             Save(st);
             return 0;
         });
@@ -566,13 +566,13 @@ namespace SolFS.Internal
                 foreach (var t in st.TagNames)
                     if (string.Equals(t.Value.Value, name, StringComparison.OrdinalIgnoreCase))
                     {
-                        if (t.Value.Key != type) throw new StorageError(-24);
+                        if (t.Value.Key != type) throw new StorageError(SolFSErrorCode.errInvalidParameter);
                         return t.Key;
                     }
-                throw new StorageError(-27);
+                throw new StorageError(SolFSErrorCode.errTagNotFound);
             }
-            if (TagID == 0) throw new StorageError(-24);
-            if (st.TagNames.TryGetValue(TagID, out var named) && named.Key != type) throw new StorageError(-24);
+            if (TagID == 0) throw new StorageError(SolFSErrorCode.errInvalidParameter);
+            if (st.TagNames.TryGetValue(TagID, out var named) && named.Key != type) throw new StorageError(SolFSErrorCode.errInvalidParameter);
             return TagID;
         }
 
@@ -586,8 +586,8 @@ namespace SolFS.Internal
         static byte[] GetTyped(void* Storage, char* FileName, char* TagName, ushort TagID, ushort type)
         {
             Store st = GetStore(Storage);
-            if (!Existing(st, FileName).Tags.TryGetValue(TagId(st, TagName, TagID, type), out var tag)) throw new StorageError(-27);
-            if (tag.Key != type) throw new StorageError(-24);
+            if (!Existing(st, FileName).Tags.TryGetValue(TagId(st, TagName, TagID, type), out var tag)) throw new StorageError(SolFSErrorCode.errTagNotFound);
+            if (tag.Key != type) throw new StorageError(SolFSErrorCode.errInvalidParameter);
             return tag.Value;
         }
 
@@ -602,7 +602,7 @@ namespace SolFS.Internal
                     Save(st);
                     return 0;
                 }
-            return -27;
+            return SolFSErrorCode.errTagNotFound;
         });
 
         internal static int StorageSetFileTagAsBool(void* Storage, char* FileName, char* TagName, ushort TagID, bool Value)
@@ -655,7 +655,7 @@ namespace SolFS.Internal
             Marshal.FreeHGlobal(s.FullName);
             Marshal.FreeHGlobal(s.FileName);
             s.FullName = s.FileName = IntPtr.Zero;
-            if (s.Index >= s.Found.Count) return -12;
+            if (s.Index >= s.Found.Count) return SolFSErrorCode.errNoMoreFiles;
             Node n = s.Found[s.Index++];
             s.FullName = Marshal.StringToHGlobalUni(FullName(s.Store, n));
             s.FileName = Marshal.StringToHGlobalUni(n.Name);
@@ -674,7 +674,7 @@ namespace SolFS.Internal
             string mask = Str(Mask) ?? "";
             int cut = Math.Max(Math.Max(mask.LastIndexOf(st.Struct->PathSeparator), mask.LastIndexOf('\\')), mask.LastIndexOf('/'));
             Node dir = Find(st, mask.Substring(0, cut + 1));
-            if (dir == null || !dir.IsDirectory) return -9;
+            if (dir == null || !dir.IsDirectory) return SolFSErrorCode.errPathNotFound;
             string pattern = mask.Substring(cut + 1);
             if (pattern == "" || pattern == "*.*") pattern = "*";
             var regex = new Regex("^" + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + "$",
@@ -689,14 +689,14 @@ namespace SolFS.Internal
 
         internal static int StorageFindNext(void* Storage, StorageSearchStruct* Search) => Run(() =>
         {
-            if (!Searches.ContainsKey(Search->SearchHandle)) return -24;
+            if (!Searches.ContainsKey(Search->SearchHandle)) return SolFSErrorCode.errInvalidParameter;
             int result = Next(Search->SearchHandle, Search);
             return result;
         });
 
         internal static int StorageFindClose(void* Storage, StorageSearchStruct* Search) => Run(() =>
         {
-            if (!Searches.ContainsKey(Search->SearchHandle)) return -24;
+            if (!Searches.ContainsKey(Search->SearchHandle)) return SolFSErrorCode.errInvalidParameter;
             EndSearch(Search->SearchHandle);
             return 0;
         });
@@ -705,7 +705,7 @@ namespace SolFS.Internal
         #region files
         static int NewHandle(Store st, Node n, bool read, bool write, void** File)
         {
-            if (n.IsDirectory) return -8;
+            if (n.IsDirectory) return SolFSErrorCode.errFileNotFound;
             var h = new Handle { Store = st, Node = n, Read = read, Write = write };
             h.Struct = (StorageFileHandlerStruct*)malloc((uint)sizeof(StorageFileHandlerStruct));
             h.Struct->Handle = NextId++;
@@ -721,18 +721,18 @@ namespace SolFS.Internal
             uint CompressionLevel, uint PagesPerCluster, void** File, bool OpenExisting, bool TruncateExisting)
         {
             if (Encryption != uint.MaxValue && Encryption != 0u && KeyFlags == 1u)
-                return -33;
+                return SolFSErrorCode.errNotImplemented;
             return Run(() =>
             {
                 Store st = Writable(Storage);
                 Node dir = ParentOf(st, Str(FileName), out string name);
                 Node n = Child(st, dir, name);
-                if (n != null && !OpenExisting) return -5;
-                if (n != null && n.IsDirectory) return -5;
+                if (n != null && !OpenExisting) return SolFSErrorCode.errFileOrDirectoryAlreadyExists;
+                if (n != null && n.IsDirectory) return SolFSErrorCode.errFileOrDirectoryAlreadyExists;
                 if (n == null) n = Add(st, dir, name, AttrFile);
                 else if (TruncateExisting)
                 {
-                    if (n.OpenCount > 0) return -10;
+                    if (n.OpenCount > 0) return SolFSErrorCode.errSharingViolation;
                     n.Data = new byte[0];
                     n.Modification = Now();
                 }
@@ -774,7 +774,7 @@ namespace SolFS.Internal
         internal static int StorageSetFileSize(void* File, uint FileSize) => Run(() =>
         {
             Handle h = GetHandle(File);
-            if (!h.Write) return -31;
+            if (!h.Write) return SolFSErrorCode.errFileAccessDenied;
             byte[] data = h.Node.Data;
             Array.Resize(ref data, (int)FileSize);
             h.Node.Data = data;
@@ -786,7 +786,7 @@ namespace SolFS.Internal
         internal static int StorageReadFile(void* File, long Position, void* Buffer, uint Count, uint* Read) => Run(() =>
         {
             Handle h = GetHandle(File);
-            if (!h.Read) return -31;
+            if (!h.Read) return SolFSErrorCode.errFileAccessDenied;
             int n = (int)Math.Max(0, Math.Min(Count, h.Node.Data.Length - Position));
             if (n > 0) Marshal.Copy(h.Node.Data, (int)Position, (IntPtr)Buffer, n);
             *Read = (uint)n;
@@ -796,7 +796,7 @@ namespace SolFS.Internal
         internal static int StorageWriteFile(void* File, long Position, void* Buffer, uint Count) => Run(() =>
         {
             Handle h = GetHandle(File);
-            if (!h.Write) return -31;
+            if (!h.Write) return SolFSErrorCode.errFileAccessDenied;
             byte[] data = h.Node.Data;
             if (Position + Count > data.Length) Array.Resize(ref data, (int)(Position + Count));
             Marshal.Copy((IntPtr)Buffer, data, (int)Position, (int)Count);
