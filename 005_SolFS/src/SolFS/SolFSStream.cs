@@ -24,16 +24,14 @@ namespace SolFS
 
 		private Mutex m_Lock;
 
-		public SolFSStream(SolFSStorage storage, string fileName, [MarshalAs(UnmanagedType.U1)] bool createNew, [MarshalAs(UnmanagedType.U1)] bool readEnabled, [MarshalAs(UnmanagedType.U1)] bool writeEnabled, [MarshalAs(UnmanagedType.U1)] bool shareDenyRead, [MarshalAs(UnmanagedType.U1)] bool shareDenyWrite, string password, SolFSEncryption encryption, int reseved)
+		public SolFSStream(SolFSStorage storage, string fileName, [MarshalAs(UnmanagedType.U1)] bool createNew, [MarshalAs(UnmanagedType.U1)] bool readEnabled, [MarshalAs(UnmanagedType.U1)] bool writeEnabled, [MarshalAs(UnmanagedType.U1)] bool shareDenyRead, [MarshalAs(UnmanagedType.U1)] bool shareDenyWrite, string password, SolFSEncryption encryption, int reserved)
 		{
-			byte isReadOnly = (byte)((!createNew) ? 1 : 0);
-			InternalCreate(storage, fileName, createNew, isReadOnly != 0, createNew, readEnabled, writeEnabled, shareDenyRead, shareDenyWrite, password, (uint)encryption, reseved, storage.Compression, (uint)storage.CompressionLevel, 16);
+			InternalCreate(storage, fileName, createNew, !createNew, createNew, readEnabled, writeEnabled, shareDenyRead, shareDenyWrite, password, (uint)encryption, reserved, storage.Compression, (uint)storage.CompressionLevel, 16);
 		}
 
-		public SolFSStream(SolFSStorage storage, string fileName, [MarshalAs(UnmanagedType.U1)] bool createNew, [MarshalAs(UnmanagedType.U1)] bool readEnabled, [MarshalAs(UnmanagedType.U1)] bool writeEnabled, [MarshalAs(UnmanagedType.U1)] bool shareDenyRead, [MarshalAs(UnmanagedType.U1)] bool shareDenyWrite, string password, SolFSEncryption encryption, int reseved, SolFSCompression compression, int compressionLevel, short pagesPerCluster)
+		public SolFSStream(SolFSStorage storage, string fileName, [MarshalAs(UnmanagedType.U1)] bool createNew, [MarshalAs(UnmanagedType.U1)] bool readEnabled, [MarshalAs(UnmanagedType.U1)] bool writeEnabled, [MarshalAs(UnmanagedType.U1)] bool shareDenyRead, [MarshalAs(UnmanagedType.U1)] bool shareDenyWrite, string password, SolFSEncryption encryption, int reserved, SolFSCompression compression, int compressionLevel, short pagesPerCluster)
 		{
-			byte isReadOnly = (byte)((!createNew) ? 1 : 0);
-			InternalCreate(storage, fileName, createNew, isReadOnly != 0, createNew, readEnabled, writeEnabled, shareDenyRead, shareDenyWrite, password, (uint)encryption, reseved, compression, (uint)compressionLevel, (ushort)pagesPerCluster);
+			InternalCreate(storage, fileName, createNew, !createNew, createNew, readEnabled, writeEnabled, shareDenyRead, shareDenyWrite, password, (uint)encryption, reserved, compression, (uint)compressionLevel, (ushort)pagesPerCluster);
 		}
 
 		public SolFSStream(SolFSStorage storage, string fileName)
