@@ -535,8 +535,7 @@ namespace SolFS
         {
             CheckClosed(); CheckActive();
 
-            DateTime d = Value.ToUniversalTime();
-            double tagValue2 = d.ToOADate();
+            double time = Value.ToUniversalTime().ToOADate();
 
             char* fileName2 = null;
 
@@ -545,7 +544,7 @@ namespace SolFS
 
             try
             {
-                External.StorageCheck(External.StorageSetFileCreationTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileCreationTime(m_Storage, fileName2, time));
             }
             finally
             {
@@ -558,8 +557,7 @@ namespace SolFS
         {
             CheckClosed(); CheckActive();
 
-            DateTime d = Value.ToUniversalTime();
-            double tagValue2 = d.ToOADate();
+            double time = Value.ToUniversalTime().ToOADate();
 
             char* fileName2 = null;
 
@@ -568,7 +566,7 @@ namespace SolFS
 
             try
             {
-                External.StorageCheck(External.StorageSetFileModificationTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileModificationTime(m_Storage, fileName2, time));
             }
             finally
             {
@@ -581,8 +579,7 @@ namespace SolFS
         {
             CheckClosed(); CheckActive();
 
-            DateTime d = Value.ToUniversalTime();
-            double tagValue2 = d.ToOADate();
+            double time = Value.ToUniversalTime().ToOADate();
 
             char* fileName2 = null;
 
@@ -591,7 +588,7 @@ namespace SolFS
 
             try
             {
-                External.StorageCheck(External.StorageSetFileLastAccessTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileLastAccessTime(m_Storage, fileName2, time));
             }
             finally
             {
@@ -1044,8 +1041,7 @@ namespace SolFS
                     res = 0;
                 }
                 External.StorageCheck(res);
-                DateTime tmp = DateTime.FromOADate(localValue);
-                return tmp.ToLocalTime();
+                return DateTime.FromOADate(localValue).ToLocalTime();
             }
         }
 
@@ -1065,8 +1061,7 @@ namespace SolFS
                     res = 0;
                 }
                 External.StorageCheck(res);
-                DateTime tmp = DateTime.FromOADate(localValue);
-                return tmp.ToLocalTime();
+                return DateTime.FromOADate(localValue).ToLocalTime();
             }
         }
 
