@@ -473,24 +473,21 @@ namespace SolFS
             CheckActive();
 
             char* fileName2;
-            sbyte* TagData2 = null;
-            TagData2 = (sbyte*)External.malloc((UInt32)TagDataSize);
+            sbyte* TagData2 = (sbyte*)External.malloc((UInt32)TagDataSize);
             try
             {
-                IntPtr ip = new IntPtr((void*)TagData2);
-                Marshal.Copy(TagData, 0, ip, TagDataSize);
+                Marshal.Copy(TagData, 0, new IntPtr(TagData2), TagDataSize);
 
                 fileName2 = null;
 
                 if (fileName != null)
                 {
-                    IntPtr ip2 = Marshal.StringToBSTR(fileName);
-                    fileName2 = (char*)ip2;
+                    fileName2 = (char*)Marshal.StringToBSTR(fileName);
                 }
                 try
                 {
 
-                    External.StorageCheck(External.StorageSetFileTag(m_Storage, fileName2, (ushort)TagID, (void*)TagData2, (uint)TagDataSize));
+                    External.StorageCheck(External.StorageSetFileTag(m_Storage, fileName2, (ushort)TagID, TagData2, (uint)TagDataSize));
                 }
                 finally
                 {
@@ -503,7 +500,7 @@ namespace SolFS
             }
             finally
             {
-                External.free((void*)TagData2);
+                External.free(TagData2);
             }
         }
 
@@ -943,7 +940,7 @@ namespace SolFS
                     res = SolFSErrorCode.errInvalidParameter;
                 else
                 {
-                    retValue = (uint)(*(StorageStruct*)st).AutoCompact;
+                    retValue = (*(StorageStruct*)st).AutoCompact;
                     res = 0;
                 }
                 External.StorageCheck(res);
