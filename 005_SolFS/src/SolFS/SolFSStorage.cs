@@ -1125,7 +1125,6 @@ namespace SolFS
             [return: MarshalAs(UnmanagedType.U1)]
             get 
              { 
-                int ro;
                 int res;
                 Boolean result = false;
                     CheckClosed();
@@ -1143,16 +1142,9 @@ namespace SolFS
                                 result = (*(StorageStruct*)st).ReadOnly != 0;
                         }
                         External.StorageCheck(res);
-                        
-                        if (result)
-                            ro = 1;
-                        else
-                            ro = 0;
                     }
-                    else
-                        ro = 0;
 
-                    return ro > 0;
+                    return result;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set { CheckClosed(); CheckNotActive(); m_ReadOnly = value; }
