@@ -10,7 +10,7 @@ namespace SolFS
 		{
 		}
 
-		public void pw()
+		public void SuppressFinalize()
 		{		
 				GC.SuppressFinalize(this);
 		}

@@ -1278,7 +1278,7 @@ namespace SolFS
 
         #endregion
 
-        public void px()
+        public void SuppressFinalizeAndDispose()
         {
             GC.SuppressFinalize(this);
             Dispose(false);
