@@ -17,9 +17,9 @@ namespace SolFS
 
 		unsafe public static void Init(ref StorageSearch value)
 		{
-			value.SearchHandle = (void*)0;
-			value.FullNameHolder = (char*)0;
-			value.FileNameHolder = (char*)0;
+			value.SearchHandle = null;
+			value.FullNameHolder = null;
+			value.FileNameHolder = null;
 			value.FullName = null;
 			value.FileName = null;
 		}
