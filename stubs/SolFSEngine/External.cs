@@ -84,6 +84,9 @@ namespace SolFS.Internal
             throw new ESolFSError(message, result);
         }
 
+        // The name SolFSStorage.SetRegistrationKey (a licence check, left as it is) calls.
+        internal static void oh(int result) => StorageCheck(result);
+
         static string Str(char* s) => s == null ? null : new string(s);
 
         static string Str(char* s, uint length) => s == null ? "" : new string(s, 0, (int)length);

@@ -115,7 +115,7 @@ namespace SolFS
                 IntPtr ip = new IntPtr((void*)keys);
                 Marshal.Copy(newKey, 0, ip, len);
                 
-                External.StorageCheck (External.StorageSetRegistrationKey ((byte*)keys));
+                External.oh (External.StorageSetRegistrationKey ((byte*)keys));
 		    }
             finally
             {
