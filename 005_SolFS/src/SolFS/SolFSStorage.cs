@@ -332,7 +332,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageDeleteFile(m_Storage, fileName2));
+                External.StorageCheck(External.StorageDeleteFile(m_Storage, fileName2));
             }
             finally
             {
@@ -373,7 +373,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageCreateDirectory(m_Storage, directory2));
+                External.StorageCheck(External.StorageCreateDirectory(m_Storage, directory2));
             }
             finally
             {
@@ -394,7 +394,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageDeleteDirectory(m_Storage, directory2));
+                External.StorageCheck(External.StorageDeleteDirectory(m_Storage, directory2));
             }
             finally
             {
@@ -415,7 +415,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageForceCreateDirectories(m_Storage, path2));
+                External.StorageCheck(External.StorageForceCreateDirectories(m_Storage, path2));
             }
             finally
             {
@@ -455,7 +455,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileAttributes(m_Storage, fileName2, (uint)attributes));
+                External.StorageCheck(External.StorageSetFileAttributes(m_Storage, fileName2, (uint)attributes));
             }
             finally
             {
@@ -473,24 +473,21 @@ namespace SolFS
             CheckActive();
 
             char* fileName2;
-            sbyte* TagData2 = null;
-            TagData2 = (sbyte*)External.malloc((UInt32)TagDataSize);
+            sbyte* TagData2 = (sbyte*)External.malloc((UInt32)TagDataSize);
             try
             {
-                IntPtr ip = new IntPtr((void*)TagData2);
-                Marshal.Copy(TagData, 0, ip, TagDataSize);
+                Marshal.Copy(TagData, 0, new IntPtr(TagData2), TagDataSize);
 
                 fileName2 = null;
 
                 if (fileName != null)
                 {
-                    IntPtr ip2 = Marshal.StringToBSTR(fileName);
-                    fileName2 = (char*)ip2;
+                    fileName2 = (char*)Marshal.StringToBSTR(fileName);
                 }
                 try
                 {
 
-                    External.oh(External.StorageSetFileTag(m_Storage, fileName2, (ushort)TagID, (void*)TagData2, (uint)TagDataSize));
+                    External.StorageCheck(External.StorageSetFileTag(m_Storage, fileName2, (ushort)TagID, TagData2, (uint)TagDataSize));
                 }
                 finally
                 {
@@ -503,7 +500,7 @@ namespace SolFS
             }
             finally
             {
-                External.free((void*)TagData2);
+                External.free(TagData2);
             }
         }
 
@@ -519,7 +516,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageDeleteFileTag(m_Storage, fileName2, (ushort)TagID));
+                External.StorageCheck(External.StorageDeleteFileTag(m_Storage, fileName2, (ushort)TagID));
             }
             finally
             {
@@ -535,8 +532,7 @@ namespace SolFS
         {
             CheckClosed(); CheckActive();
 
-            DateTime d = Value.ToUniversalTime();
-            double tagValue2 = d.ToOADate();
+            double time = Value.ToUniversalTime().ToOADate();
 
             char* fileName2 = null;
 
@@ -545,7 +541,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileCreationTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileCreationTime(m_Storage, fileName2, time));
             }
             finally
             {
@@ -558,8 +554,7 @@ namespace SolFS
         {
             CheckClosed(); CheckActive();
 
-            DateTime d = Value.ToUniversalTime();
-            double tagValue2 = d.ToOADate();
+            double time = Value.ToUniversalTime().ToOADate();
 
             char* fileName2 = null;
 
@@ -568,7 +563,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileModificationTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileModificationTime(m_Storage, fileName2, time));
             }
             finally
             {
@@ -581,8 +576,7 @@ namespace SolFS
         {
             CheckClosed(); CheckActive();
 
-            DateTime d = Value.ToUniversalTime();
-            double tagValue2 = d.ToOADate();
+            double time = Value.ToUniversalTime().ToOADate();
 
             char* fileName2 = null;
 
@@ -591,7 +585,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileLastAccessTime(m_Storage, fileName2, tagValue2));
+                External.StorageCheck(External.StorageSetFileLastAccessTime(m_Storage, fileName2, time));
             }
             finally
             {
@@ -654,7 +648,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageAddTagName(m_Storage, (ushort)tagID, (ushort)tagValueType, tagName2));
+                External.StorageCheck(External.StorageAddTagName(m_Storage, (ushort)tagID, (ushort)tagValueType, tagName2));
             }
             finally
             {
@@ -671,11 +665,11 @@ namespace SolFS
             void* st = m_Storage; 
             int res;
             if (st == null)
-                res = -24;
+                res = SolFSErrorCode.errInvalidParameter;
             else
                 res = External.TStorageDeleteTagName((StorageStruct*)st, (ushort)tagID);
             
-            External.oh(res);
+            External.StorageCheck(res);
         }
 
         unsafe public void SetFileTagAsBool(String fileName, String tagName, int tagID, [MarshalAs(UnmanagedType.U1)]Boolean value)
@@ -692,7 +686,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsBool(m_Storage, fileName2, tagName2, (ushort)tagID, value));
+                External.StorageCheck(External.StorageSetFileTagAsBool(m_Storage, fileName2, tagName2, (ushort)tagID, value));
             }
             finally
             {
@@ -720,7 +714,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsString(m_Storage, fileName2, tagName2, (ushort)tagID, value2));
+                External.StorageCheck(External.StorageSetFileTagAsString(m_Storage, fileName2, tagName2, (ushort)tagID, value2));
             }
             finally
             {
@@ -749,7 +743,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsAnsiString(m_Storage, fileName2, tagName2, (ushort)tagID, value2));
+                External.StorageCheck(External.StorageSetFileTagAsAnsiString(m_Storage, fileName2, tagName2, (ushort)tagID, value2));
             }
             finally
             {
@@ -780,7 +774,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsDateTime(m_Storage, fileName2, tagName2, (ushort)tagID, val2));
+                External.StorageCheck(External.StorageSetFileTagAsDateTime(m_Storage, fileName2, tagName2, (ushort)tagID, val2));
             }
             finally
             {
@@ -805,7 +799,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageSetFileTagAsNumber(m_Storage, fileName2, tagName2, (ushort)tagID, value));
+                External.StorageCheck(External.StorageSetFileTagAsNumber(m_Storage, fileName2, tagName2, (ushort)tagID, value));
             }
             finally
             {
@@ -830,7 +824,7 @@ namespace SolFS
 
             try
             {
-                External.oh(External.StorageDeleteFileTagByName(m_Storage, fileName2, tagName2));
+                External.StorageCheck(External.StorageDeleteFileTagByName(m_Storage, fileName2, tagName2));
             }
             finally
             {
@@ -859,15 +853,15 @@ namespace SolFS
                     {
                         void* st = m_Storage;
                         if (st == null)
-                            res = -24;
+                            res = SolFSErrorCode.errInvalidParameter;
                         else if (value == 0)
-                            res = -24;
+                            res = SolFSErrorCode.errInvalidParameter;
                         else
                         {
                             (*(StorageStruct*)st).BufferSize = (short)value;
                             res = 0;
                         }
-                        External.oh(res);
+                        External.StorageCheck(res);
                     }
             }
         }
@@ -882,13 +876,13 @@ namespace SolFS
                     void* st = m_Storage;
                     int res;
                     if (st == null)
-                        res = -24;
+                        res = SolFSErrorCode.errInvalidParameter;
                     else
                     {
                         retValue = (uint)(*(StorageStruct*)st).MaxTransactionSize;
                         res = 0;
                     }
-                    External.oh(res);
+                    External.StorageCheck(res);
                 }
                 m_MaxTransactionSize = (int)retValue;
                 return (int)retValue;
@@ -901,13 +895,13 @@ namespace SolFS
                     {
                         void* st = m_Storage;
                         if (st == null)
-                            res = -24;
+                            res = SolFSErrorCode.errInvalidParameter;
                         else
                         {
                             (*(StorageStruct*)st).MaxTransactionSize = value;
                             res = 0;
                         }
-                        External.oh(res);
+                        External.StorageCheck(res);
                 }
             }
         }
@@ -943,13 +937,13 @@ namespace SolFS
                 void* st = m_Storage; 
                 int res;
                 if (st == null)
-                    res = -24;
+                    res = SolFSErrorCode.errInvalidParameter;
                 else
                 {
-                    retValue = (uint)(*(StorageStruct*)st).AutoCompact;
+                    retValue = (*(StorageStruct*)st).AutoCompact;
                     res = 0;
                 }
-                External.oh(res);
+                External.StorageCheck(res);
                 return retValue;
             }
             set
@@ -960,13 +954,13 @@ namespace SolFS
                 {
                     void* st = m_Storage; 
                     if (st == null)
-                        res = -24;
+                        res = SolFSErrorCode.errInvalidParameter;
                     else 
                     {
                         (*(StorageStruct*)st).AutoCompact = value;
                         res = 0;
                     }
-                    External.oh(res);
+                    External.StorageCheck(res);
                 }
                 m_AutoCompact = value;
             }
@@ -1037,15 +1031,14 @@ namespace SolFS
                 double localValue = 0.0;
                 int res;
                 if (st == null)
-                    res = -24;
+                    res = SolFSErrorCode.errInvalidParameter;
                 else
                 {
                     localValue = (*(StorageStruct*)st).LastAccessTime;
                     res = 0;
                 }
-                External.oh(res);
-                DateTime tmp = DateTime.FromOADate(localValue);
-                return tmp.ToLocalTime();
+                External.StorageCheck(res);
+                return DateTime.FromOADate(localValue).ToLocalTime();
             }
         }
 
@@ -1058,15 +1051,14 @@ namespace SolFS
                 double localValue = 0.0;
                 int res;
                 if (st == null)
-                    res = -24;
+                    res = SolFSErrorCode.errInvalidParameter;
                 else
                 {
                     localValue = (*(StorageStruct*)st).LastWriteTime;
                     res = 0;
                 }
-                External.oh(res);
-                DateTime tmp = DateTime.FromOADate(localValue);
-                return tmp.ToLocalTime();
+                External.StorageCheck(res);
+                return DateTime.FromOADate(localValue).ToLocalTime();
             }
         }
 
@@ -1133,7 +1125,6 @@ namespace SolFS
             [return: MarshalAs(UnmanagedType.U1)]
             get 
              { 
-                int ro;
                 int res;
                 Boolean result = false;
                     CheckClosed();
@@ -1141,26 +1132,19 @@ namespace SolFS
                     {
                         void* st = m_Storage; 
                         if (st == null)
-                            res = -24;
+                            res = SolFSErrorCode.errInvalidParameter;
                         else
                         {
                             res = 0;
                             if ((*(StorageStruct*)st).LastGrowPageCount == 0)
-                                res = -15;
+                                res = SolFSErrorCode.errStorageNotActive;
                             else
                                 result = (*(StorageStruct*)st).ReadOnly != 0;
                         }
-                        External.oh(res);
-                        
-                        if (result)
-                            ro = 1;
-                        else
-                            ro = 0;
+                        External.StorageCheck(res);
                     }
-                    else
-                        ro = 0;
 
-                    return ro > 0;
+                    return result;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set { CheckClosed(); CheckNotActive(); m_ReadOnly = value; }
@@ -1294,7 +1278,7 @@ namespace SolFS
 
         #endregion
 
-        public void px()
+        public void SuppressFinalizeAndDispose()
         {
             GC.SuppressFinalize(this);
             Dispose(false);
