@@ -308,13 +308,13 @@ namespace BRISANEX.Client.OL
     private Outlook.MAPIFolder GetRootFolder()
     {
       Outlook.NameSpace nameSpace = null;
-      Outlook.MAPIFolder calendarFolder = null;
+      Outlook.MAPIFolder inboxFolder = null;
       Outlook.MAPIFolder rootFolder = null;
       try
       {
         nameSpace = this.OutlookApp.GetNamespace("MAPI");
-        calendarFolder = nameSpace.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
-        rootFolder = calendarFolder.Parent as Outlook.MAPIFolder;
+        inboxFolder = nameSpace.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+        rootFolder = inboxFolder.Parent as Outlook.MAPIFolder;
       }
       catch (Exception ex)
       {
@@ -323,7 +323,7 @@ namespace BRISANEX.Client.OL
       }
       finally
       {
-        if (calendarFolder != null) Marshal.ReleaseComObject(calendarFolder);
+        if (inboxFolder != null) Marshal.ReleaseComObject(inboxFolder);
         if (nameSpace != null) Marshal.ReleaseComObject(nameSpace);
       }
 
