@@ -468,17 +468,17 @@ namespace BRISANEX.Client.OL
       // Set the correct form to be enabled, based on if the user is logged in:
       for (int i = 0; i < BRISANEXOlFormsManager.Items.Count; i++)
       {
-        var aspxItem = BRISANEXOlFormsManager.Items[i];
-        if (aspxItem.FormClassName == "BRISANEX.Client.OL.BRISANEXLogin")
+        var formItem = BRISANEXOlFormsManager.Items[i];
+        if (formItem.FormClassName == "BRISANEX.Client.OL.BRISANEXLogin")
         {
-          aspxItem.Enabled = !_isUserLoggedIn;
+          formItem.Enabled = !_isUserLoggedIn;
           loginForm = i;
         }
-        else if (aspxItem.FormClassName == "BRISANEX.Client.OL.BRISANEXSearch")
+        else if (formItem.FormClassName == "BRISANEX.Client.OL.BRISANEXSearch")
         {
           // only touch .Enabled if there is no negative action
           if (action == null)
-            aspxItem.Enabled = _isUserLoggedIn;
+            formItem.Enabled = _isUserLoggedIn;
           searchForm = i;
         }
       }
