@@ -605,28 +605,28 @@ namespace BRISANEX.Client.OL
       Outlook.MailItem selectedMail = null;
       selectedMail = outlookInspector.CurrentItem as Outlook.MailItem;
       var rootFolder = GetRootFolder();
-      Outlook.MAPIFolder brisanexFolder = null;
+      Outlook.MAPIFolder targetFolder = null;
       var brisanexSearchFolder = CheckAndSetUpFolder(rootFolder, defAppFolderName);
       Outlook.MailItem mailMoved = null;
 
-      brisanexFolder = SelectOutlookFolder();
+      targetFolder = SelectOutlookFolder();
       try
       {
-        if (brisanexFolder == null) return;
-        if (!MailAlreadyMoved(selectedMail, brisanexFolder))
+        if (targetFolder == null) return;
+        if (!MailAlreadyMoved(selectedMail, targetFolder))
         {
-          Log.write("AddinModule", "SaveMessage", $"Move mail to '{brisanexFolder.Name}'");
-          mailMoved = selectedMail.Move(brisanexFolder) as Outlook.MailItem;
+          Log.write("AddinModule", "SaveMessage", $"Move mail to '{targetFolder.Name}'");
+          mailMoved = selectedMail.Move(targetFolder) as Outlook.MailItem;
         }
       }
       catch (Exception ex)
       {
-        Log.write("AddinModule", "SaveMessage", $"Message moved to '{brisanexFolder.Name}' warning: {ex.Message}");
+        Log.write("AddinModule", "SaveMessage", $"Message moved to '{targetFolder.Name}' warning: {ex.Message}");
       }
       finally
       {
         if (mailMoved != null) Marshal.ReleaseComObject(mailMoved);
-        if (brisanexFolder != null) Marshal.ReleaseComObject(brisanexFolder);
+        if (targetFolder != null) Marshal.ReleaseComObject(targetFolder);
         if (brisanexSearchFolder != null) Marshal.ReleaseComObject(brisanexSearchFolder);
         if (rootFolder != null) Marshal.ReleaseComObject(rootFolder);
         if (selectedMail != null) Marshal.ReleaseComObject(selectedMail);
