@@ -290,7 +290,7 @@ namespace BRISANEX.Client.OL
           var folderName = $@"\\{rootFolder.Name}\{brisanexFolder.Name}";
           for (int i = 0; i < BRISANEXOlFormsManager.Items.Count; i++)
           {
-            BRISANEXOlFormsManager.Items[i].FolderName = @folderName;
+            BRISANEXOlFormsManager.Items[i].FolderName = folderName;
           }
         }
       }
@@ -491,7 +491,7 @@ namespace BRISANEX.Client.OL
         // Check if the form is already loaded:
         if (BRISANEXSearchForm.FormInstanceCount > 0)
         {
-          Log.write("AddinModule", "InitANDShowBRISANEXForms", $"Search form already loaded; show it -> {"OK"}");
+          Log.write("AddinModule", "InitANDShowBRISANEXForms", "Search form already loaded; show it -> OK");
           this.BRISANEXSearchForm.FormInstances(0).Show();
           this.BRISANEXSearchForm.FormInstances(0).Activate();
         }
@@ -508,7 +508,7 @@ namespace BRISANEX.Client.OL
         // Check if the form is already loaded:
         if (BRISANEXLoginForm.FormInstanceCount > 0)
         {
-          Log.write("AddinModule", "InitANDShowBRISANEXForms", $"Login form already loaded; show it -> {"OK"}");
+          Log.write("AddinModule", "InitANDShowBRISANEXForms", "Login form already loaded; show it -> OK");
           this.BRISANEXLoginForm.FormInstances(0).Show();
           this.BRISANEXLoginForm.FormInstances(0).Activate();
         }
@@ -710,7 +710,7 @@ namespace BRISANEX.Client.OL
 
     private void adxOutlookEvents_ExplorerFolderSwitch(object sender, object explorer)
     {
-      var activeExplorer = (Outlook.Explorer)this.OutlookApp.ActiveExplorer();
+      var activeExplorer = this.OutlookApp.ActiveExplorer();
       var selectedFolder = activeExplorer.CurrentFolder;
       Marshal.ReleaseComObject(activeExplorer);
       if (selectedFolder != null)
