@@ -93,7 +93,6 @@ namespace BRISANEX.Client.OL
                 bool loginSuccess = false;
                 bool capabilitySuccess = false;
 
-                var endPoint = new REST();
                 var attemptResult = REST.GetPublicKey(url, SVNData.rev.ToString(), out publicKey, out result);
                 if (attemptResult == 0)
                 {
@@ -252,7 +251,7 @@ namespace BRISANEX.Client.OL
         private void CleanTempFolder()
         {
             var tempFolder = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
-            var dirInfo = Directory.CreateDirectory(tempFolder);
+            Directory.CreateDirectory(tempFolder);
             var attachments = new DirectoryInfo(tempFolder).GetFiles("*.msg");
             foreach (FileInfo f in attachments)
             {
@@ -280,7 +279,7 @@ namespace BRISANEX.Client.OL
             {
                 //create new endpoint and put at first position
                 endPoint = new EntryPoint();
-                endPoint.Name = string.Format(string.Format("EP_{0}",  numEntries + 1));
+                endPoint.Name = string.Format("EP_{0}",  numEntries + 1);
                 endPoint.EPUrl = URL;
                 endPoint.UserLogins = new List<UserLogin>();
                 endPoint.UserLogins.Add(new UserLogin() { Username = username, Password = password });
