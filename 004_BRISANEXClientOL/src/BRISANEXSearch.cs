@@ -20,8 +20,6 @@ using AddinExpress.MSO;
 using BRISANEX.API.Base;
 using BRISANEX.API.Client;
 
-using BRISANEX.Client.OL;
-
 
 namespace BRISANEX.Client.OL
 {
@@ -156,7 +154,7 @@ namespace BRISANEX.Client.OL
         {
 
 
-            Log.write("BRISANEXSearch", "InitForm", string.Format("Init search form"));
+            Log.write("BRISANEXSearch", "InitForm", "Init search form");
 
             lblResultPagingText = lblResultPaging.Text;
 
@@ -329,7 +327,7 @@ namespace BRISANEX.Client.OL
                     ShowMessage(getError, MessageType.ERROR);
                     return;
                 }
-                Log.write("BRISANEXSearch", "DoSearch", string.Format("Saved current search data."));
+                Log.write("BRISANEXSearch", "DoSearch", "Saved current search data.");
             }
             #endregion // Save Search data
 
@@ -356,7 +354,7 @@ namespace BRISANEX.Client.OL
                     getError = Properties.Resources.No_message_found;
                 }
                 ShowMessage(getError, MessageType.ERROR);
-                Log.write("BRISANEXSearch", "DoSearch", string.Format("{0}", getError));
+                Log.write("BRISANEXSearch", "DoSearch", getError);
                 return;
             }
 
@@ -365,11 +363,11 @@ namespace BRISANEX.Client.OL
                 if (!string.IsNullOrEmpty(searchResult.Output))
                 {
                     ShowMessage(Properties.Resources.Your_Search_need_a_long_time_t, MessageType.INFO);
-                    Log.write("BRISANEXSearch", "DoSearch", string.Format("{0}", Properties.Resources.Your_Search_need_a_long_time_t));
+                    Log.write("BRISANEXSearch", "DoSearch", Properties.Resources.Your_Search_need_a_long_time_t);
                     return;
                 }
                 ShowMessage(Properties.Resources.No_message_found, MessageType.INFO);
-                Log.write("BRISANEXSearch", "DoSearch", string.Format("{0}", Properties.Resources.No_message_found));
+                Log.write("BRISANEXSearch", "DoSearch", Properties.Resources.No_message_found);
                 return;
             }
 
@@ -688,7 +686,6 @@ namespace BRISANEX.Client.OL
             if (typeof(DataGridViewColumn).IsAssignableFrom(dgvResult.Columns[e.ColumnIndex].GetType()))
             {
                 DataGridViewColumn newColumn = dgvResult.Columns[e.ColumnIndex];
-                DataGridViewColumn oldColumn = newColumn;
 
                 if (_sortColumn == null)
                 {
@@ -716,7 +713,7 @@ namespace BRISANEX.Client.OL
                     Log.write("BRISANEXSearch", "dgvResult_ColumnHeaderMouseClick", string.Format("Exception ordering search result: {0}-{1}", ex.Message, innerMessage));
                 }
                 
-                oldColumn.HeaderCell.SortGlyphDirection =
+                newColumn.HeaderCell.SortGlyphDirection =
                     _sortDirection == ListSortDirection.Ascending ?
                     SortOrder.Ascending : SortOrder.Descending;
 
