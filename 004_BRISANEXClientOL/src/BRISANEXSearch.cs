@@ -194,19 +194,19 @@ namespace BRISANEX.Client.OL
         {
             cboNumMsgsPerPage.Items.Clear();
 
-            List<int> _input = new List<int> { 5, 10, 20, 30, 40, 50 };
-            int choose = SelectUserNumMessagesPerPage(_input);
+            List<int> pageSizes = new List<int> { 5, 10, 20, 30, 40, 50 };
+            int choose = SelectUserNumMessagesPerPage(pageSizes);
             
             if (choose == 0)
             {
-                _input.Add(CurrentInstance.UserNumMessagesPerPage);
-                _input.Sort();
+                pageSizes.Add(CurrentInstance.UserNumMessagesPerPage);
+                pageSizes.Sort();
             }
-            choose = SelectUserNumMessagesPerPage(_input);
+            choose = SelectUserNumMessagesPerPage(pageSizes);
             List<NumItemPerPage> outputList = new List<NumItemPerPage>();
-            foreach (int _inp in _input)
+            foreach (int pageSize in pageSizes)
             {
-                outputList.Add(new NumItemPerPage() { DisplayValue = _inp.ToString(), Value = _inp });
+                outputList.Add(new NumItemPerPage() { DisplayValue = pageSize.ToString(), Value = pageSize });
             }
             cboNumMsgsPerPage.DataSource = outputList;
             cboNumMsgsPerPage.DisplayMember = "DisplayValue";
@@ -214,13 +214,13 @@ namespace BRISANEX.Client.OL
         }
 
 
-        private int SelectUserNumMessagesPerPage(List<int> _input)
+        private int SelectUserNumMessagesPerPage(List<int> pageSizes)
         {
             int choose = 0;
-            foreach (var _inputEl in _input)
+            foreach (var pageSize in pageSizes)
             {
                 choose++;
-                if (_inputEl == CurrentInstance.UserNumMessagesPerPage)
+                if (pageSize == CurrentInstance.UserNumMessagesPerPage)
                 {
                     return choose;
                 }
