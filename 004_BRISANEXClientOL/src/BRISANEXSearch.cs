@@ -613,16 +613,16 @@ namespace BRISANEX.Client.OL
                         if (fileStreamTask != null)
                         {
                             string fileName = string.Format("{0}_{1}.msg", msgId, Guid.NewGuid());
-                            string tempFilePath = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
-                            Directory.CreateDirectory(tempFilePath);
-                            string fileAttach = Path.Combine(tempFilePath, fileName);
+                            string tempFolder = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
+                            Directory.CreateDirectory(tempFolder);
+                            string filePath = Path.Combine(tempFolder, fileName);
                             using (Stream responseStream = fileStreamTask.Result)
-                            using (FileStream fs = File.Create(fileAttach))
+                            using (FileStream fs = File.Create(filePath))
                             {
                                 responseStream.CopyTo(fs);
                             }
-                            Log.write("BRISANEXSearch", "OpenMail", string.Format("Open file: {0}", fileAttach));
-                            Process.Start(fileAttach);
+                            Log.write("BRISANEXSearch", "OpenMail", string.Format("Open file: {0}", filePath));
+                            Process.Start(filePath);
                         }
                         else
                         {
