@@ -11,17 +11,17 @@ using BRISANEX.API.Base;
 namespace BRISANEX.Client.OL {
     public static class Log {
         
-        static string _logfile {
+        static string LogFile {
             get {
-                return Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, string.Format("{0}.log", "BRISANEX.Client.OL"));
+                return Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, string.Format("{0}.log", Config.ApplicationName));
             }
         }
 
         
         public static void write(string className, string method, string msg) {
             if (Settings.Default.debugEnabled) {
-                var now = string.Format("{0:yyyy-MM-dd HH:mm:ss} {1}:{2} - {3}", DateTime.Now, className, method, msg);
-                File.AppendAllText(_logfile, now + Environment.NewLine);
+                var line = string.Format("{0:yyyy-MM-dd HH:mm:ss} {1}:{2} - {3}", DateTime.Now, className, method, msg);
+                File.AppendAllText(LogFile, line + Environment.NewLine);
             }
         }
     }
