@@ -16,12 +16,12 @@ namespace BRISANEX.Client.OL
         {
             get
             {
-                string AppDataLocalPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BRISANEX.Client.OL");
+                string appDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Config.ApplicationName);
 
-                if (!Directory.Exists(AppDataLocalPath))
-                    Directory.CreateDirectory(AppDataLocalPath);
+                if (!Directory.Exists(appDataFolder))
+                    Directory.CreateDirectory(appDataFolder);
 
-                return AppDataLocalPath;
+                return appDataFolder;
             }
         }
         public static void EncryptAndSerialize(string filename, List<EntryPoint> obj, string encryptionKey)
