@@ -94,7 +94,7 @@ namespace BRISANEX.Client.OL
                 bool capabilitySuccess = false;
 
                 var attemptResult = REST.GetPublicKey(url, SVNData.rev.ToString(), out publicKey, out result);
-                if (attemptResult == 0)
+                if (attemptResult == (int)REST.ERRCodes.ERR_OK)
                 {
                     CurrentInstance.PublicKey = publicKey;
                     Log.write("BRISANEXLogin", "btnLogin_Click", string.Format("PublicKey -> {0}", CurrentInstance.PublicKey));
@@ -107,12 +107,12 @@ namespace BRISANEX.Client.OL
                     }
                     else
                     {
-                        if (attemptResult == 0)
+                        if (attemptResult == (int)REST.ERRCodes.ERR_OK)
                         {
                             User user = null;
                             string password = txtPassword.Text;
                             var endPointLoginAttempt = REST.APILogin(url, username, password, publicKey, SVNData.rev.ToString(), CurrentInstance.ServerVersion, ref user, ref result);
-                            if (endPointLoginAttempt == 0)
+                            if (endPointLoginAttempt == (int)REST.ERRCodes.ERR_OK)
                             {
                                 loginSuccess = true;
                                 capabilitySuccess = user.userCanSearch;
@@ -132,7 +132,7 @@ namespace BRISANEX.Client.OL
                         }
                     }
                 }
-                else if (attemptResult == 3) //error obtaining public key
+                else if (attemptResult == (int)REST.ERRCodes.ERR_NO_PUBLICKEY) //error obtaining public key
                 {
                     result = Properties.Resources.No_publick_key_error;
                     Log.write("BRISANEXLogin", "btnLogin_Click", string.Format("Error getting publick key -> {0}", result));
