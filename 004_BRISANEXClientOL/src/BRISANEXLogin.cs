@@ -93,9 +93,8 @@ namespace BRISANEX.Client.OL
                 bool loginSuccess = false;
                 bool capabilitySuccess = false;
 
-                var endPoint = new REST();
                 var attemptResult = REST.GetPublicKey(url, SVNData.rev.ToString(), out publicKey, out result);
-                if (attemptResult == 0)
+                if (attemptResult == (int)REST.ERRCodes.ERR_OK)
                 {
                     CurrentInstance.PublicKey = publicKey;
                     Log.write("BRISANEXLogin", "btnLogin_Click", string.Format("PublicKey -> {0}", CurrentInstance.PublicKey));
@@ -108,12 +107,12 @@ namespace BRISANEX.Client.OL
                     }
                     else
                     {
-                        if (attemptResult == 0)
+                        if (attemptResult == (int)REST.ERRCodes.ERR_OK)
                         {
                             User user = null;
                             string password = txtPassword.Text;
                             var endPointLoginAttempt = REST.APILogin(url, username, password, publicKey, SVNData.rev.ToString(), CurrentInstance.ServerVersion, ref user, ref result);
-                            if (endPointLoginAttempt == 0)
+                            if (endPointLoginAttempt == (int)REST.ERRCodes.ERR_OK)
                             {
                                 loginSuccess = true;
                                 capabilitySuccess = user.userCanSearch;
@@ -133,7 +132,7 @@ namespace BRISANEX.Client.OL
                         }
                     }
                 }
-                else if (attemptResult == 3) //error obtaining public key
+                else if (attemptResult == (int)REST.ERRCodes.ERR_NO_PUBLICKEY) //error obtaining public key
                 {
                     result = Properties.Resources.No_publick_key_error;
                     Log.write("BRISANEXLogin", "btnLogin_Click", string.Format("Error getting publick key -> {0}", result));
@@ -252,7 +251,7 @@ namespace BRISANEX.Client.OL
         private void CleanTempFolder()
         {
             var tempFolder = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
-            var dirInfo = Directory.CreateDirectory(tempFolder);
+            Directory.CreateDirectory(tempFolder);
             var attachments = new DirectoryInfo(tempFolder).GetFiles("*.msg");
             foreach (FileInfo f in attachments)
             {
@@ -280,7 +279,7 @@ namespace BRISANEX.Client.OL
             {
                 //create new endpoint and put at first position
                 endPoint = new EntryPoint();
-                endPoint.Name = string.Format(string.Format("EP_{0}",  numEntries + 1));
+                endPoint.Name = string.Format("EP_{0}",  numEntries + 1);
                 endPoint.EPUrl = URL;
                 endPoint.UserLogins = new List<UserLogin>();
                 endPoint.UserLogins.Add(new UserLogin() { Username = username, Password = password });

@@ -20,8 +20,6 @@ using AddinExpress.MSO;
 using BRISANEX.API.Base;
 using BRISANEX.API.Client;
 
-using BRISANEX.Client.OL;
-
 
 namespace BRISANEX.Client.OL
 {
@@ -156,7 +154,7 @@ namespace BRISANEX.Client.OL
         {
 
 
-            Log.write("BRISANEXSearch", "InitForm", string.Format("Init search form"));
+            Log.write("BRISANEXSearch", "InitForm", "Init search form");
 
             lblResultPagingText = lblResultPaging.Text;
 
@@ -196,19 +194,19 @@ namespace BRISANEX.Client.OL
         {
             cboNumMsgsPerPage.Items.Clear();
 
-            List<int> _input = new List<int> { 5, 10, 20, 30, 40, 50 };
-            int choose = SelectUserNumMessagesPerPage(_input);
+            List<int> pageSizes = new List<int> { 5, 10, 20, 30, 40, 50 };
+            int choose = SelectUserNumMessagesPerPage(pageSizes);
             
             if (choose == 0)
             {
-                _input.Add(CurrentInstance.UserNumMessagesPerPage);
-                _input.Sort();
+                pageSizes.Add(CurrentInstance.UserNumMessagesPerPage);
+                pageSizes.Sort();
             }
-            choose = SelectUserNumMessagesPerPage(_input);
+            choose = SelectUserNumMessagesPerPage(pageSizes);
             List<NumItemPerPage> outputList = new List<NumItemPerPage>();
-            foreach (int _inp in _input)
+            foreach (int pageSize in pageSizes)
             {
-                outputList.Add(new NumItemPerPage() { DisplayValue = _inp.ToString(), Value = _inp });
+                outputList.Add(new NumItemPerPage() { DisplayValue = pageSize.ToString(), Value = pageSize });
             }
             cboNumMsgsPerPage.DataSource = outputList;
             cboNumMsgsPerPage.DisplayMember = "DisplayValue";
@@ -216,13 +214,13 @@ namespace BRISANEX.Client.OL
         }
 
 
-        private int SelectUserNumMessagesPerPage(List<int> _input)
+        private int SelectUserNumMessagesPerPage(List<int> pageSizes)
         {
             int choose = 0;
-            foreach (var _inputEl in _input)
+            foreach (var pageSize in pageSizes)
             {
                 choose++;
-                if (_inputEl == CurrentInstance.UserNumMessagesPerPage)
+                if (pageSize == CurrentInstance.UserNumMessagesPerPage)
                 {
                     return choose;
                 }
@@ -329,7 +327,7 @@ namespace BRISANEX.Client.OL
                     ShowMessage(getError, MessageType.ERROR);
                     return;
                 }
-                Log.write("BRISANEXSearch", "DoSearch", string.Format("Saved current search data."));
+                Log.write("BRISANEXSearch", "DoSearch", "Saved current search data.");
             }
             #endregion // Save Search data
 
@@ -356,7 +354,7 @@ namespace BRISANEX.Client.OL
                     getError = Properties.Resources.No_message_found;
                 }
                 ShowMessage(getError, MessageType.ERROR);
-                Log.write("BRISANEXSearch", "DoSearch", string.Format("{0}", getError));
+                Log.write("BRISANEXSearch", "DoSearch", getError);
                 return;
             }
 
@@ -365,11 +363,11 @@ namespace BRISANEX.Client.OL
                 if (!string.IsNullOrEmpty(searchResult.Output))
                 {
                     ShowMessage(Properties.Resources.Your_Search_need_a_long_time_t, MessageType.INFO);
-                    Log.write("BRISANEXSearch", "DoSearch", string.Format("{0}", Properties.Resources.Your_Search_need_a_long_time_t));
+                    Log.write("BRISANEXSearch", "DoSearch", Properties.Resources.Your_Search_need_a_long_time_t);
                     return;
                 }
                 ShowMessage(Properties.Resources.No_message_found, MessageType.INFO);
-                Log.write("BRISANEXSearch", "DoSearch", string.Format("{0}", Properties.Resources.No_message_found));
+                Log.write("BRISANEXSearch", "DoSearch", Properties.Resources.No_message_found);
                 return;
             }
 
@@ -615,16 +613,16 @@ namespace BRISANEX.Client.OL
                         if (fileStreamTask != null)
                         {
                             string fileName = string.Format("{0}_{1}.msg", msgId, Guid.NewGuid());
-                            string tempFilePath = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
-                            Directory.CreateDirectory(tempFilePath);
-                            string fileAttach = Path.Combine(tempFilePath, fileName);
+                            string tempFolder = Path.Combine(BRISANEXUserCredentials.ApplicationDataFolder, "temp");
+                            Directory.CreateDirectory(tempFolder);
+                            string filePath = Path.Combine(tempFolder, fileName);
                             using (Stream responseStream = fileStreamTask.Result)
-                            using (FileStream fs = File.Create(fileAttach))
+                            using (FileStream fs = File.Create(filePath))
                             {
                                 responseStream.CopyTo(fs);
                             }
-                            Log.write("BRISANEXSearch", "OpenMail", string.Format("Open file: {0}", fileAttach));
-                            Process.Start(fileAttach);
+                            Log.write("BRISANEXSearch", "OpenMail", string.Format("Open file: {0}", filePath));
+                            Process.Start(filePath);
                         }
                         else
                         {
@@ -688,7 +686,6 @@ namespace BRISANEX.Client.OL
             if (typeof(DataGridViewColumn).IsAssignableFrom(dgvResult.Columns[e.ColumnIndex].GetType()))
             {
                 DataGridViewColumn newColumn = dgvResult.Columns[e.ColumnIndex];
-                DataGridViewColumn oldColumn = newColumn;
 
                 if (_sortColumn == null)
                 {
@@ -716,7 +713,7 @@ namespace BRISANEX.Client.OL
                     Log.write("BRISANEXSearch", "dgvResult_ColumnHeaderMouseClick", string.Format("Exception ordering search result: {0}-{1}", ex.Message, innerMessage));
                 }
                 
-                oldColumn.HeaderCell.SortGlyphDirection =
+                newColumn.HeaderCell.SortGlyphDirection =
                     _sortDirection == ListSortDirection.Ascending ?
                     SortOrder.Ascending : SortOrder.Descending;
 

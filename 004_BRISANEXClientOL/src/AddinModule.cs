@@ -290,7 +290,7 @@ namespace BRISANEX.Client.OL
           var folderName = $@"\\{rootFolder.Name}\{brisanexFolder.Name}";
           for (int i = 0; i < BRISANEXOlFormsManager.Items.Count; i++)
           {
-            BRISANEXOlFormsManager.Items[i].FolderName = @folderName;
+            BRISANEXOlFormsManager.Items[i].FolderName = folderName;
           }
         }
       }
@@ -308,13 +308,13 @@ namespace BRISANEX.Client.OL
     private Outlook.MAPIFolder GetRootFolder()
     {
       Outlook.NameSpace nameSpace = null;
-      Outlook.MAPIFolder calendarFolder = null;
+      Outlook.MAPIFolder inboxFolder = null;
       Outlook.MAPIFolder rootFolder = null;
       try
       {
         nameSpace = this.OutlookApp.GetNamespace("MAPI");
-        calendarFolder = nameSpace.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
-        rootFolder = calendarFolder.Parent as Outlook.MAPIFolder;
+        inboxFolder = nameSpace.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+        rootFolder = inboxFolder.Parent as Outlook.MAPIFolder;
       }
       catch (Exception ex)
       {
@@ -323,7 +323,7 @@ namespace BRISANEX.Client.OL
       }
       finally
       {
-        if (calendarFolder != null) Marshal.ReleaseComObject(calendarFolder);
+        if (inboxFolder != null) Marshal.ReleaseComObject(inboxFolder);
         if (nameSpace != null) Marshal.ReleaseComObject(nameSpace);
       }
 
@@ -468,17 +468,17 @@ namespace BRISANEX.Client.OL
       // Set the correct form to be enabled, based on if the user is logged in:
       for (int i = 0; i < BRISANEXOlFormsManager.Items.Count; i++)
       {
-        var aspxItem = BRISANEXOlFormsManager.Items[i];
-        if (aspxItem.FormClassName == "BRISANEX.Client.OL.BRISANEXLogin")
+        var formItem = BRISANEXOlFormsManager.Items[i];
+        if (formItem.FormClassName == "BRISANEX.Client.OL.BRISANEXLogin")
         {
-          aspxItem.Enabled = !_isUserLoggedIn;
+          formItem.Enabled = !_isUserLoggedIn;
           loginForm = i;
         }
-        else if (aspxItem.FormClassName == "BRISANEX.Client.OL.BRISANEXSearch")
+        else if (formItem.FormClassName == "BRISANEX.Client.OL.BRISANEXSearch")
         {
           // only touch .Enabled if there is no negative action
           if (action == null)
-            aspxItem.Enabled = _isUserLoggedIn;
+            formItem.Enabled = _isUserLoggedIn;
           searchForm = i;
         }
       }
@@ -491,7 +491,7 @@ namespace BRISANEX.Client.OL
         // Check if the form is already loaded:
         if (BRISANEXSearchForm.FormInstanceCount > 0)
         {
-          Log.write("AddinModule", "InitANDShowBRISANEXForms", $"Search form already loaded; show it -> {"OK"}");
+          Log.write("AddinModule", "InitANDShowBRISANEXForms", "Search form already loaded; show it -> OK");
           this.BRISANEXSearchForm.FormInstances(0).Show();
           this.BRISANEXSearchForm.FormInstances(0).Activate();
         }
@@ -508,7 +508,7 @@ namespace BRISANEX.Client.OL
         // Check if the form is already loaded:
         if (BRISANEXLoginForm.FormInstanceCount > 0)
         {
-          Log.write("AddinModule", "InitANDShowBRISANEXForms", $"Login form already loaded; show it -> {"OK"}");
+          Log.write("AddinModule", "InitANDShowBRISANEXForms", "Login form already loaded; show it -> OK");
           this.BRISANEXLoginForm.FormInstances(0).Show();
           this.BRISANEXLoginForm.FormInstances(0).Activate();
         }
@@ -605,28 +605,28 @@ namespace BRISANEX.Client.OL
       Outlook.MailItem selectedMail = null;
       selectedMail = outlookInspector.CurrentItem as Outlook.MailItem;
       var rootFolder = GetRootFolder();
-      Outlook.MAPIFolder brisanexFolder = null;
+      Outlook.MAPIFolder targetFolder = null;
       var brisanexSearchFolder = CheckAndSetUpFolder(rootFolder, defAppFolderName);
       Outlook.MailItem mailMoved = null;
 
-      brisanexFolder = SelectOutlookFolder();
+      targetFolder = SelectOutlookFolder();
       try
       {
-        if (brisanexFolder == null) return;
-        if (!MailAlreadyMoved(selectedMail, brisanexFolder))
+        if (targetFolder == null) return;
+        if (!MailAlreadyMoved(selectedMail, targetFolder))
         {
-          Log.write("AddinModule", "SaveMessage", $"Move mail to '{brisanexFolder.Name}'");
-          mailMoved = selectedMail.Move(brisanexFolder) as Outlook.MailItem;
+          Log.write("AddinModule", "SaveMessage", $"Move mail to '{targetFolder.Name}'");
+          mailMoved = selectedMail.Move(targetFolder) as Outlook.MailItem;
         }
       }
       catch (Exception ex)
       {
-        Log.write("AddinModule", "SaveMessage", $"Message moved to '{brisanexFolder.Name}' warning: {ex.Message}");
+        Log.write("AddinModule", "SaveMessage", $"Message moved to '{targetFolder.Name}' warning: {ex.Message}");
       }
       finally
       {
         if (mailMoved != null) Marshal.ReleaseComObject(mailMoved);
-        if (brisanexFolder != null) Marshal.ReleaseComObject(brisanexFolder);
+        if (targetFolder != null) Marshal.ReleaseComObject(targetFolder);
         if (brisanexSearchFolder != null) Marshal.ReleaseComObject(brisanexSearchFolder);
         if (rootFolder != null) Marshal.ReleaseComObject(rootFolder);
         if (selectedMail != null) Marshal.ReleaseComObject(selectedMail);
@@ -710,7 +710,7 @@ namespace BRISANEX.Client.OL
 
     private void adxOutlookEvents_ExplorerFolderSwitch(object sender, object explorer)
     {
-      var activeExplorer = (Outlook.Explorer)this.OutlookApp.ActiveExplorer();
+      var activeExplorer = this.OutlookApp.ActiveExplorer();
       var selectedFolder = activeExplorer.CurrentFolder;
       Marshal.ReleaseComObject(activeExplorer);
       if (selectedFolder != null)
