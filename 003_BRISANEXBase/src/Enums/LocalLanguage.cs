@@ -14,21 +14,21 @@ namespace BRISANEX.Base.Enums
 
             if (string.Equals(cul.TwoLetterISOLanguageName, Languages.IT.ToString(), System.StringComparison.OrdinalIgnoreCase))
             {
-                return 2;
+                return (int)Languages.IT;
 
             }
             else if (string.Equals(cul.TwoLetterISOLanguageName, Languages.FR.ToString(), System.StringComparison.OrdinalIgnoreCase))
             {
-                return 3;
+                return (int)Languages.FR;
 
             }
             else if (string.Equals(cul.TwoLetterISOLanguageName, Languages.DE.ToString(), System.StringComparison.OrdinalIgnoreCase))
             {
-                return 4;
+                return (int)Languages.DE;
             }
             else
             {
-                return 1;
+                return (int)Languages.EN;
             }
 
         }
