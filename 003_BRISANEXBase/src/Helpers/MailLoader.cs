@@ -26,14 +26,14 @@ namespace BRISANEX.Base.Helpers
         public static MessageHelper.ERRORCODES LoadMail(string path, CryptHelper.KEY_ST[] keys, string cryptDllPath, int unpackMethod, out MESSAGE msg, string inlineFolder = null, string inlineURL = null, string inlinePrefix = null)
         {
             MESSAGE ret;
-            int res = (int)MessageHelper.ERRORCODES.OK;
+            MessageHelper.ERRORCODES res = MessageHelper.ERRORCODES.OK;
 
             using (MessageHelper mh = new MessageHelper(cryptDllPath, unpackMethod))
             {
                 ret = null;
                 
-                res = (int)mh.LoadMailInline(path, keys, inlineFolder, inlineURL, inlinePrefix);
-                if(res == (int)MessageHelper.ERRORCODES.OK)
+                res = mh.LoadMailInline(path, keys, inlineFolder, inlineURL, inlinePrefix);
+                if(res == MessageHelper.ERRORCODES.OK)
                 {
                     ret = new MESSAGE();
 
@@ -43,7 +43,7 @@ namespace BRISANEX.Base.Helpers
                     ret.headers = mh.Headers;
                 }
                 msg = ret;
-                return (MessageHelper.ERRORCODES)res;
+                return res;
             }
         }
     }

@@ -150,7 +150,7 @@ namespace BRISANEX.Base.Helpers
                         && _inlinePrefix != null)
                     {
                         // it's set to unpack, so try that first:
-                        if (_unpackMethod == 2)
+                        if (_unpackMethod == (int)MailLoader.UNPACK_METHOD.AspUnpack)
                         {
                             // use AspUnpack first:
                             if (_email.AspUnpack(_inlinePrefix, _inlineFolder, _inlineURL, true)) //rewriteURLs => true
@@ -343,7 +343,7 @@ namespace BRISANEX.Base.Helpers
         /// <summary>
         /// Constructor
         /// </summary>
-        public MessageHelper(string cryptDllPath = null, int unpackMethod = 1)
+        public MessageHelper(string cryptDllPath = null, int unpackMethod = (int)MailLoader.UNPACK_METHOD.AspUnpack2)
         {
             _disposed = false;
             _isLoaded = false;
@@ -738,7 +738,7 @@ namespace BRISANEX.Base.Helpers
                 {
                     switch (status)
                     {
-                        case 0x01:
+                        case (byte)CryptHelper.STATUS.ENCRYPTED:
                             // decrypt
                             ce = crypt.Decrypt(buffer, keys, out plain);
                             if (ce != CryptHelper.ERRORCODES.OK)
@@ -747,7 +747,7 @@ namespace BRISANEX.Base.Helpers
                             }
                             unpacked = true;
                             break;
-                        case 0x02:
+                        case (byte)CryptHelper.STATUS.COMPRESSED:
                             // decompress
                             ce = crypt.Decompress(buffer, out plain);
                             if (ce != CryptHelper.ERRORCODES.OK)
