@@ -56,20 +56,18 @@ namespace BRISANEX.Base.Common
         #region Register and Unregister subscribers
         public void RegisterSubscriber(string eventID, IComponent module, GenericEventHandler eventHandler, bool receiveNotificationsFromChilds = false)
         {
-            List<EventSubscription> _es;
-            IComponent _m = module;
-            GenericEventHandler _eh = eventHandler;
+            List<EventSubscription> subscriptions;
 
             if (!m_eventSubscribers.ContainsKey(eventID))
             {
                 m_eventSubscribers.Add(eventID, new List<EventSubscription>());
             }
 
-            _es = m_eventSubscribers[eventID];
+            subscriptions = m_eventSubscribers[eventID];
 
-            if (_es.Find(delegate(EventSubscription _es_) { return (_es_.Module == _m) && (_es_.EventHandler == _eh); }) == null)
+            if (subscriptions.Find(delegate(EventSubscription s) { return (s.Module == module) && (s.EventHandler == eventHandler); }) == null)
             {
-                _es.Add(new EventSubscription(_m, _eh, receiveNotificationsFromChilds));
+                subscriptions.Add(new EventSubscription(module, eventHandler, receiveNotificationsFromChilds));
             }
         }
 
@@ -77,28 +75,26 @@ namespace BRISANEX.Base.Common
 
         public void UnregisterSubscriber(string eventID, IComponent module, GenericEventHandler eventHandler)
         {
-            List<EventSubscription> _es;
-            EventSubscription _es_;
-            IComponent _m = module;
-            GenericEventHandler _eh = eventHandler;
+            List<EventSubscription> subscriptions;
+            EventSubscription subscription;
 
             if (!m_eventSubscribers.ContainsKey(eventID))
             {
                 m_eventSubscribers.Add(eventID, new List<EventSubscription>());
             }
             
-            _es = m_eventSubscribers[eventID];
+            subscriptions = m_eventSubscribers[eventID];
 
-            if (_es == null)
+            if (subscriptions == null)
             {
-                _es = new List<EventSubscription>();
+                subscriptions = new List<EventSubscription>();
             }
 
-            _es_ = _es.Find(delegate(EventSubscription _es__) { return (_es__.Module == _m) && (_es__.EventHandler == _eh); });
+            subscription = subscriptions.Find(delegate(EventSubscription s) { return (s.Module == module) && (s.EventHandler == eventHandler); });
 
-            if (_es_ != null)
+            if (subscription != null)
             {
-                _es.Remove(_es_);
+                subscriptions.Remove(subscription);
             }
         }
         #endregion
@@ -107,19 +103,19 @@ namespace BRISANEX.Base.Common
         #region Dispatch events
         public void DispatchEvents(object sender, GenericEventArgs e)
         {
-            List<EventSubscription> _es;
+            List<EventSubscription> subscriptions;
             bool _dispatchEvent;
 
             if (m_eventSubscribers.ContainsKey(e.EventType))
             {
 
-                _es = m_eventSubscribers[e.EventType].ToList();
+                subscriptions = m_eventSubscribers[e.EventType].ToList();
 
-                if (_es != null)
+                if (subscriptions != null)
                 {
-                    for (int _i = 0; _i < _es.Count; _i++)
+                    for (int _i = 0; _i < subscriptions.Count; _i++)
                     {
-                        EventSubscription _subscription = _es[_i];
+                        EventSubscription _subscription = subscriptions[_i];
                         _dispatchEvent = true;
 
                         // Avoid receiving notifications from childs to avoid loops
