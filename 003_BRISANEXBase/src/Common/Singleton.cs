@@ -51,8 +51,7 @@ namespace BRISANEX.Base.Common
 			{
 				if (Singleton<T>._defaultInstance == null)
 				{
-					object syncroot = Singleton<T>._syncroot;
-					lock (syncroot)
+					lock (Singleton<T>._syncroot)
 					{
 						if (Singleton<T>._defaultInstance == null)
 						{
@@ -74,8 +73,7 @@ namespace BRISANEX.Base.Common
 				T t = Singleton<T>.SessionValue;
 				if (t == null)
 				{
-					object syncroot = Singleton<T>._syncroot;
-					lock (syncroot)
+					lock (Singleton<T>._syncroot)
 					{
 						t = Singleton<T>.SessionValue;
 						if (t == null)
@@ -98,8 +96,7 @@ namespace BRISANEX.Base.Common
 				T t = Singleton<T>.ContextValue;
 				if (t == null)
 				{
-					object syncroot = Singleton<T>._syncroot;
-					lock (syncroot)
+					lock (Singleton<T>._syncroot)
 					{
 						t = Singleton<T>.ContextValue;
 						if (t == null)
