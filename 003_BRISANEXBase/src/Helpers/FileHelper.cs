@@ -24,8 +24,8 @@ namespace BRISANEX.Base.Helpers
             }
             catch (UnauthorizedAccessException ex)
             {
-                string w = WindowsIdentity.GetCurrent().Name;
-                errMsg = string.Format(Resources.Can_not_change_the_file_0_Plea, filepath, w, ex.Message);
+                string userName = WindowsIdentity.GetCurrent().Name;
+                errMsg = string.Format(Resources.Can_not_change_the_file_0_Plea, filepath, userName, ex.Message);
                 result = 1;
             }
             catch (Exception ex)
@@ -46,8 +46,8 @@ namespace BRISANEX.Base.Helpers
             }
             catch (UnauthorizedAccessException ex)
             {
-                var w = WindowsIdentity.GetCurrent().Name;
-                errMsg = string.Format(Resources.Unable_to_copy_file_0_to_1_Ple, src, dst, w, ex.Message);
+                var userName = WindowsIdentity.GetCurrent().Name;
+                errMsg = string.Format(Resources.Unable_to_copy_file_0_to_1_Ple, src, dst, userName, ex.Message);
                 result = 1;
             }
             catch (Exception ex)
@@ -75,20 +75,18 @@ namespace BRISANEX.Base.Helpers
         /// <returns>返回文件的所有内容。</returns>
         public static byte[] ReadFile(string filePath)
         {
-            byte[] bytes = null; byte[] tmp; int total, n;
+            byte[] bytes; int total, n;
 
             using (var inputFile = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 total = (int)inputFile.Length;
-                tmp = new byte[total];
+                bytes = new byte[total];
                 int index = 0;
-                while ((n = inputFile.Read(tmp, index, total - index)) > 0)
+                while ((n = inputFile.Read(bytes, index, total - index)) > 0)
                 {
                     index += n;
                 }
             }
-
-            bytes = tmp;
 
             return bytes;
         }

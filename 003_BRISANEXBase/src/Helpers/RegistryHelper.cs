@@ -41,12 +41,12 @@ namespace BRISANEX.Base.Helpers
             {
                 rKey = hive.OpenSubKey(path);
                 
-                var eval = rKey.GetValue(key).ToString();
-                if (string.IsNullOrEmpty(eval))
+                var value = rKey.GetValue(key).ToString();
+                if (string.IsNullOrEmpty(value))
                 {
                     return null;
                 }
-                return eval;
+                return value;
             }
             catch
             {
