@@ -51,11 +51,11 @@ namespace BRISANEX.Base.Helpers
             {
                 using (Graphics graphics = Graphics.FromImage(metrics))
                 {
-                    using (Font font2 = new Font(inFont.FontFamily, inFont.Size + 1f, inFont.Style))
+                    using (Font measureFont = new Font(inFont.FontFamily, inFont.Size + 1f, inFont.Style))
                     {
-                        SizeF realWidth = graphics.MeasureString(inText, font2, ActualWidth);
-                        var extraPorcentage = (100 + inExtraPercentage) / 100f;
-                        return (int)((realWidth.Height) * extraPorcentage);
+                        SizeF textSize = graphics.MeasureString(inText, measureFont, ActualWidth);
+                        var extraPercentage = (100 + inExtraPercentage) / 100f;
+                        return (int)((textSize.Height) * extraPercentage);
                     }
                 }
             }

@@ -275,12 +275,12 @@ namespace BRISANEX.Base.Helpers
       
       ERRORCODES errorCode;
       
-      bool sendEmail;
+      bool verifyLogin;
       
       m = new Chilkat.MailMan();
       
       errorCode = ERRORCODES.OK;
-      sendEmail = false;
+      verifyLogin = false;
       error = String.Empty;
       
       success = m.UnlockComponent("YOUR-CHILKAT-MAIL-UNLOCK-CODE");
@@ -297,7 +297,7 @@ namespace BRISANEX.Base.Helpers
           m.SmtpUsername = username;
           m.SmtpPassword = password;
           
-          sendEmail = true;
+          verifyLogin = true;
         }
         else
         {
@@ -354,7 +354,7 @@ namespace BRISANEX.Base.Helpers
             }
             else if(!String.IsNullOrEmpty(sender) && !String.IsNullOrEmpty(recipient))
             {
-              string[] c_type = new string[] { "PLAIN", "TLS if available", "TLS", "SSL" };
+              string[] connectionTypeNames = new string[] { "PLAIN", "TLS if available", "TLS", "SSL" };
               
               //  2. send test email
               using(Chilkat.Email email = new Chilkat.Email())
@@ -366,7 +366,7 @@ namespace BRISANEX.Base.Helpers
                                             "hostname : {0}\r\n" +
                                             "port : {1}\r\n" +
                                             "connection : {2}\r\n" +
-                                            "username : {3}\r\n", server, port, c_type[(int) connectionType], username);
+                                            "username : {3}\r\n", server, port, connectionTypeNames[(int) connectionType], username);
 
                 success = m.SendEmail(email);
               }
@@ -376,7 +376,7 @@ namespace BRISANEX.Base.Helpers
                 errorCode = ERRORCODES.CANNOT_SEND_EMAIL; 
               }
             }
-            else if(sendEmail)
+            else if(verifyLogin)
             {
               //  2. verify login  
               success = m.VerifySmtpLogin();
