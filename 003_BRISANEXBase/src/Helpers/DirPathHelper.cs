@@ -41,13 +41,11 @@ namespace BRISANEX.Base.Helpers
             try
             {
                 string url = VWGContext.Current.Referrer;
-                Uri u1 = VWGContext.Current.HttpContext.Request.Url;
-                string[] routes = u1.ToString().Split(new string[] { "Route" }, StringSplitOptions.None);
+                Uri requestUrl = VWGContext.Current.HttpContext.Request.Url;
+                string[] routes = requestUrl.ToString().Split(new string[] { "Route" }, StringSplitOptions.None);
                 string route = routes[0];
-                string[] segments = u1.Segments;
-                string u3 = string.Format("{0}://{1}/{2}", u1.Scheme, u1.Host, segments[1]);
-
-                ret = u3;
+                string[] segments = requestUrl.Segments;
+                ret = string.Format("{0}://{1}/{2}", requestUrl.Scheme, requestUrl.Host, segments[1]);
             }
             catch { throw; }
 
@@ -61,8 +59,8 @@ namespace BRISANEX.Base.Helpers
             try
             {
                 string url = VWGContext.Current.Referrer;
-                Uri u1 = VWGContext.Current.HttpContext.Request.Url;
-                string[] routes = u1.ToString().Split(new string[] { "Route" }, StringSplitOptions.None);
+                Uri requestUrl = VWGContext.Current.HttpContext.Request.Url;
+                string[] routes = requestUrl.ToString().Split(new string[] { "Route" }, StringSplitOptions.None);
                 string route = routes[0];
                 ret = route;
             }
@@ -309,9 +307,7 @@ namespace BRISANEX.Base.Helpers
             String ret;
             try
             {
-                string default_base_path = string.Format("{0}\\engine", DirPathHelper.getInstallPath());
-
-                ret = default_base_path;
+                ret = string.Format("{0}\\engine", DirPathHelper.getInstallPath());
             }
             catch { throw; }
 
