@@ -25,11 +25,11 @@ namespace BRISANEX.Base.Enums
             switch (val)
             {
                 case FileSizeUnitTypes.MB:
-                    ret = new decimal(1048576);
+                    ret = (decimal)FileSizeUnitTypes.MB;
                     break;
 
                 case FileSizeUnitTypes.KB:
-                    ret = new decimal(1024);
+                    ret = (decimal)FileSizeUnitTypes.KB;
                     break;
 
                 case FileSizeUnitTypes.Bytes:

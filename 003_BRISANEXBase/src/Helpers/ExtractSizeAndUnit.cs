@@ -24,7 +24,7 @@ namespace BRISANEX.Base.Helpers
             else
                 formatType = FileSizeUnitTypes.Bytes;
 
-            _size = ((decimal)fileSize) / formatType.Value.Multiplier();
+            _size = fileSize / formatType.Value.Multiplier();
             _units = formatType.Value.GetDescription();
         }
     }
