@@ -393,17 +393,13 @@ namespace BRISANEX.Base.Helpers
         /// </returns>
         public ERRORCODES LoadMailMessage(string path, CryptHelper.KEY_ST[] keys)
         {
-            ERRORCODES e = ERRORCODES.OK;
-
-            e = _LoadMailMessage(
+            return _LoadMailMessage(
                 path: path,
                 keys: keys,
                 inlineFolder: null,
                 inlineURL: null,
                 inlinePrefix: null
                 );
-
-            return e;
         }
         /// <summary>
         /// Load secure message file w/inline path settings
@@ -418,17 +414,13 @@ namespace BRISANEX.Base.Helpers
         /// </returns>
         public ERRORCODES LoadMailInline(string path, CryptHelper.KEY_ST[] keys, string inlineFolder, string inlineURL, string inlinePrefix = null)
         {
-            ERRORCODES e = ERRORCODES.OK;
-
-            e = _LoadMailMessage(
+            return _LoadMailMessage(
                 path: path,
                 keys: keys,
                 inlineFolder: inlineFolder,
                 inlineURL: inlineURL,
                 inlinePrefix: inlinePrefix
                 );
-
-            return e;
         }
         /// <summary>
         /// Save secure raw message file
@@ -441,17 +433,14 @@ namespace BRISANEX.Base.Helpers
         /// </returns>
         public ERRORCODES SaveMailMessage(string path, CryptHelper.KEY_ST[] keys, ref string destination)
         {
-            ERRORCODES e = ERRORCODES.OK;
             byte[] content;
 
-            e = _GetMessageFile(
+            return _GetMessageFile(
                 path: path,
                 keys: keys,
                 messageFile: ref destination,
                 content: out content
                 );
-
-            return e;
         }
         /// <summary>
         /// Save secure attachment
