@@ -23,8 +23,7 @@ namespace BRISANEX.Base.Common
 		{
 			get
 			{
-				T sessionValue = (T)VWGContext.Current.Session[Singleton<T>.Key];
-				return sessionValue;
+				return (T)VWGContext.Current.Session[Singleton<T>.Key];
 			}
 			set
 			{
@@ -35,8 +34,7 @@ namespace BRISANEX.Base.Common
 		{
 			get
 			{
-				T contextValue = (T)VWGContext.Current[Singleton<T>.Key];
-				return contextValue;
+				return (T)VWGContext.Current[Singleton<T>.Key];
 			}
 			set
 			{

@@ -15,11 +15,9 @@ namespace BRISANEX.Base.Helpers
 
         public static string GetIniFileString(string iniFile, string category, string key, string defaultValue)
         {
-            string v;
             string s = new string(' ', 1024);
             GetPrivateProfileString(category, key, defaultValue, s, 1024, iniFile);
-            v = s.Split('\0')[0];
-            return v;
+            return s.Split('\0')[0];
         }
 
         public static void WriteIniFileString(string iniFile, string category, string key, string value)
