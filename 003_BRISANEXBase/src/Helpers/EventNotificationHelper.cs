@@ -24,9 +24,9 @@ namespace BRISANEX.Base.Helpers
             if (eventArg != null)
             {
 
-                foreach (KeyValuePair<string, object> f in eventArg)
+                foreach (KeyValuePair<string, object> pair in eventArg)
                 {
-                    args.AddEventData(f.Key, f.Value);
+                    args.AddEventData(pair.Key, pair.Value);
 
                 }
             }

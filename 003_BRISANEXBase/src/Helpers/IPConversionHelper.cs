@@ -14,16 +14,16 @@ namespace BRISANEX.Base.Helpers
         /// <returns>string</returns>
         public static string DottedtoHex(string dottedAddress)
         {
-            string temp = string.Empty;
+            string result = string.Empty;
             try
             {
                 IPAddress ipaddress = IPAddress.Parse(dottedAddress);
-                temp = BitConverter.ToString(ipaddress.GetAddressBytes()).Replace("-", "");
+                result = BitConverter.ToString(ipaddress.GetAddressBytes()).Replace("-", "");
             }
             catch
             {
             }
-            return temp;
+            return result;
         }
 
         /// <summary>
@@ -33,16 +33,16 @@ namespace BRISANEX.Base.Helpers
         /// <returns>string</returns>
         public static string HexToDotted(string hex)
         {
-            string temp = string.Empty;
+            string result = string.Empty;
             try
             {
                 IPAddress ip = new IPAddress(stringToByteArray(hex));
-                temp = ip.ToString();
+                result = ip.ToString();
             }
             catch
             {
             }
-            return temp;
+            return result;
         }
 
         /// <summary>
