@@ -23,8 +23,7 @@ namespace BRISANEX.Base.Common
 		{
 			get
 			{
-				T sessionValue = (T)VWGContext.Current.Session[Singleton<T>.Key];
-				return sessionValue;
+				return (T)VWGContext.Current.Session[Singleton<T>.Key];
 			}
 			set
 			{
@@ -35,8 +34,7 @@ namespace BRISANEX.Base.Common
 		{
 			get
 			{
-				T contextValue = (T)VWGContext.Current[Singleton<T>.Key];
-				return contextValue;
+				return (T)VWGContext.Current[Singleton<T>.Key];
 			}
 			set
 			{
@@ -51,8 +49,7 @@ namespace BRISANEX.Base.Common
 			{
 				if (Singleton<T>._defaultInstance == null)
 				{
-					object syncroot = Singleton<T>._syncroot;
-					lock (syncroot)
+					lock (Singleton<T>._syncroot)
 					{
 						if (Singleton<T>._defaultInstance == null)
 						{
@@ -74,8 +71,7 @@ namespace BRISANEX.Base.Common
 				T t = Singleton<T>.SessionValue;
 				if (t == null)
 				{
-					object syncroot = Singleton<T>._syncroot;
-					lock (syncroot)
+					lock (Singleton<T>._syncroot)
 					{
 						t = Singleton<T>.SessionValue;
 						if (t == null)
@@ -98,8 +94,7 @@ namespace BRISANEX.Base.Common
 				T t = Singleton<T>.ContextValue;
 				if (t == null)
 				{
-					object syncroot = Singleton<T>._syncroot;
-					lock (syncroot)
+					lock (Singleton<T>._syncroot)
 					{
 						t = Singleton<T>.ContextValue;
 						if (t == null)

@@ -150,7 +150,7 @@ namespace BRISANEX.Base.Helpers
                         && _inlinePrefix != null)
                     {
                         // it's set to unpack, so try that first:
-                        if (_unpackMethod == 2)
+                        if (_unpackMethod == (int)MailLoader.UNPACK_METHOD.AspUnpack)
                         {
                             // use AspUnpack first:
                             if (_email.AspUnpack(_inlinePrefix, _inlineFolder, _inlineURL, true)) //rewriteURLs => true
@@ -343,7 +343,7 @@ namespace BRISANEX.Base.Helpers
         /// <summary>
         /// Constructor
         /// </summary>
-        public MessageHelper(string cryptDllPath = null, int unpackMethod = 1)
+        public MessageHelper(string cryptDllPath = null, int unpackMethod = (int)MailLoader.UNPACK_METHOD.AspUnpack2)
         {
             _disposed = false;
             _isLoaded = false;
@@ -393,17 +393,13 @@ namespace BRISANEX.Base.Helpers
         /// </returns>
         public ERRORCODES LoadMailMessage(string path, CryptHelper.KEY_ST[] keys)
         {
-            ERRORCODES e = ERRORCODES.OK;
-
-            e = _LoadMailMessage(
+            return _LoadMailMessage(
                 path: path,
                 keys: keys,
                 inlineFolder: null,
                 inlineURL: null,
                 inlinePrefix: null
                 );
-
-            return e;
         }
         /// <summary>
         /// Load secure message file w/inline path settings
@@ -418,17 +414,13 @@ namespace BRISANEX.Base.Helpers
         /// </returns>
         public ERRORCODES LoadMailInline(string path, CryptHelper.KEY_ST[] keys, string inlineFolder, string inlineURL, string inlinePrefix = null)
         {
-            ERRORCODES e = ERRORCODES.OK;
-
-            e = _LoadMailMessage(
+            return _LoadMailMessage(
                 path: path,
                 keys: keys,
                 inlineFolder: inlineFolder,
                 inlineURL: inlineURL,
                 inlinePrefix: inlinePrefix
                 );
-
-            return e;
         }
         /// <summary>
         /// Save secure raw message file
@@ -441,17 +433,14 @@ namespace BRISANEX.Base.Helpers
         /// </returns>
         public ERRORCODES SaveMailMessage(string path, CryptHelper.KEY_ST[] keys, ref string destination)
         {
-            ERRORCODES e = ERRORCODES.OK;
             byte[] content;
 
-            e = _GetMessageFile(
+            return _GetMessageFile(
                 path: path,
                 keys: keys,
                 messageFile: ref destination,
                 content: out content
                 );
-
-            return e;
         }
         /// <summary>
         /// Save secure attachment
@@ -738,7 +727,7 @@ namespace BRISANEX.Base.Helpers
                 {
                     switch (status)
                     {
-                        case 0x01:
+                        case (byte)CryptHelper.STATUS.ENCRYPTED:
                             // decrypt
                             ce = crypt.Decrypt(buffer, keys, out plain);
                             if (ce != CryptHelper.ERRORCODES.OK)
@@ -747,7 +736,7 @@ namespace BRISANEX.Base.Helpers
                             }
                             unpacked = true;
                             break;
-                        case 0x02:
+                        case (byte)CryptHelper.STATUS.COMPRESSED:
                             // decompress
                             ce = crypt.Decompress(buffer, out plain);
                             if (ce != CryptHelper.ERRORCODES.OK)
